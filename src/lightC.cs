@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class lightC : MonoBehaviour {
+
+	void SetC(Color color){
+
+	}
+
+}
