@@ -3,8 +3,9 @@ using System.Collections;
 using UnityEngine.UI;
 using ExitGames.Client.Photon;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
+using InControl;
 
-public class gameManagerMine : Photon.MonoBehaviour
+public class gameManager : Photon.MonoBehaviour
 {
 
     private int score1, score2, score3, score4;
@@ -43,7 +44,7 @@ public class gameManagerMine : Photon.MonoBehaviour
     private int state;
     public int amountOfMaps = 8;
     private float winCounter;
-    private int players;
+    public int players;
     private int map;
     private bool matchOver;
     private GameObject spawnedMap;
@@ -51,6 +52,31 @@ public class gameManagerMine : Photon.MonoBehaviour
 
     private bool[] playersTaken = new bool[4];
     int[] playersInLobby = new int[4];
+
+    public bool playing;
+    public float playTime;
+    public bool firstFrame = true;
+    public static float realTimeScale = 1;
+    public Slider botSlider;
+    public PlayerInstance[] playerControllers = new PlayerInstance[0];
+
+    /// <summary>
+    /// One local player and the gamepad it plays with, if one is attached.
+    /// </summary>
+    public class PlayerInstance
+    {
+        InputDevice device;
+
+        public PlayerInstance(InputDevice device)
+        {
+            this.device = device;
+        }
+
+        public InputDevice getDevice()
+        {
+            return device;
+        }
+    }
 
     void Awake()
     {
@@ -72,9 +98,8 @@ public class gameManagerMine : Photon.MonoBehaviour
                 addScore(1);
             }
         }
-        // Each score is checked on its own, so if two players pass pointsToWin in the same frame,
-        // win runs twice. In that case map advances twice and the later winner's name and color
-        // are the ones kept.
+        // One match end gives one win: when two players pass pointsToWin in the same frame, the
+        // lower player number wins.
         if (!matchOver)
         {
             if (score1 >= pointsToWin)
@@ -82,17 +107,17 @@ public class gameManagerMine : Photon.MonoBehaviour
                 win(1);
                 winText.color = c1;
             }
-            if (score2 >= pointsToWin)
+            else if (score2 >= pointsToWin)
             {
                 win(2);
                 winText.color = c2;
             }
-            if (score3 >= pointsToWin)
+            else if (score3 >= pointsToWin)
             {
                 win(3);
                 winText.color = c3;
             }
-            if (score4 >= pointsToWin)
+            else if (score4 >= pointsToWin)
             {
                 win(4);
                 winText.color = c4;
@@ -102,6 +127,10 @@ public class gameManagerMine : Photon.MonoBehaviour
         // Any Player object that appears during the win screen is destroyed every frame. After 2
         // seconds the winner text shows, and after 5 seconds the weapon menu opens. weaponSelect
         // makes that menu jump happen only once per win.
+        if (playing)
+        {
+            playTime += Time.deltaTime;
+        }
         if (matchOver)
         {
             foreach (Player p in FindObjectsOfType<Player>())
@@ -204,6 +233,20 @@ public class gameManagerMine : Photon.MonoBehaviour
                 localTurn = true;
             }
         }
+        firstFrame = false;
+    }
+
+    /// <summary>
+    /// Rumbles the device at that strength for that many seconds, while rumble is on in the options.
+    /// </summary>
+    public IEnumerator VibrateInSeconds(InputDevice device, float seconds, float strength)
+    {
+        if (options.rumble && device != null)
+        {
+            device.Vibrate(strength);
+            yield return new WaitForSeconds(seconds);
+            device.StopVibration();
+        }
     }
 
     /// <summary>
@@ -229,6 +272,7 @@ public class gameManagerMine : Photon.MonoBehaviour
         winString = "PLAYER " + winner + " WINS!";
         anim.SetBool("open", false);
         matchOver = true;
+        playing = false;
         ShowScore();
         // The scores are shown before they are reset, so the final tally stays on screen during
         // the win delay.
@@ -260,6 +304,8 @@ public class gameManagerMine : Photon.MonoBehaviour
         }
         Cursor.visible = false;
         matchOver = false;
+        playing = true;
+        playTime = 0;
         winText.text = string.Empty;
       
         back.SetActive(false);
@@ -556,6 +602,7 @@ public class gameManagerMine : Photon.MonoBehaviour
                     currentButtonAssign++;
 
                 }
+                PhotonNetwork.offlineMode = true;
                 onlineMode = false;
             }
         }
@@ -566,6 +613,11 @@ public class gameManagerMine : Photon.MonoBehaviour
         {
             // The button's name is the player count, for example "3".
             players = int.Parse(msg1.selectedObject.name);
+            playerControllers = new PlayerInstance[players];
+            for (int i = 0; i < players; i++)
+            {
+                playerControllers[i] = new PlayerInstance(i < InputManager.Devices.Count ? InputManager.Devices[i] : null);
+            }
 
             if (onlineMode)
             {
@@ -585,6 +637,10 @@ public class gameManagerMine : Photon.MonoBehaviour
                 {
                     playersInLobby[i-1] = i;
                 }
+                // The ids go with this client, so the master can free them when it leaves.
+                int[] ids = new int[players];
+                System.Array.Copy(playersInLobby, ids, players);
+                cp.SetCustomProperties(new Hashtable { { "players", ids } });
 
                 int c = 0;
                 foreach (int p2 in playersInLobby)

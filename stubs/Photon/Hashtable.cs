@@ -1,0 +1,14 @@
+// Stands in for ExitGames.Client.Photon.Hashtable, Photon's property table: a missing key reads as null.
+using System.Collections.Generic;
+
+namespace ExitGames.Client.Photon
+{
+    public class Hashtable : Dictionary<object, object>
+    {
+        public new object this[object key]
+        {
+            get { object value; TryGetValue(key, out value); return value; }
+            set { base[key] = value; }
+        }
+    }
+}

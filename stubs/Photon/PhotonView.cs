@@ -1,0 +1,101 @@
+// Stands in for PUN 1.x's PhotonView, PhotonTargets, the PunRPC attribute, Photon.MonoBehaviour and
+// GameObject.GetPhotonView(): network ids for objects and RPCs between the clients in a room.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+
+public class PunRPC : System.Attribute { }
+
+public class PhotonView : UnityEngine.MonoBehaviour
+{
+    static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
+    static int allocated;
+
+    public int viewID;
+    /// <summary>The owner's actor number; 0 is a scene view, which the master client controls.</summary>
+    public int ownerId;
+
+    public bool isMine => ownerId == PhotonNetwork.player.ID || ownerId == 0 && PhotonNetwork.isMasterClient;
+    public PhotonPlayer owner => PhotonNetwork.room?.players.Find(p => p.ID == ownerId);
+
+    public static PhotonView Find(int viewID)
+    {
+        PhotonView view;
+        views.TryGetValue(viewID, out view);
+        return view;
+    }
+
+    void Awake()
+    {
+        while (viewID == 0 || views.ContainsKey(viewID)) viewID = 1000 + ++allocated;
+        views[viewID] = this;
+    }
+
+    void OnDestroy()
+    {
+        PhotonView view;
+        if (views.TryGetValue(viewID, out view) && ReferenceEquals(view, this)) views.Remove(viewID);
+    }
+
+    public void RPC(string methodName, PhotonTargets target, params object[] parameters)
+    {
+        if (!PhotonNetwork.offlineMode && !PhotonNetwork.inRoom)
+        {
+            Debug.LogError("RPC " + methodName + " was not sent: the client is neither in a room nor in offline mode.");
+            return;
+        }
+        Room room = PhotonNetwork.room;
+        string call = viewID + " " + methodName + "(" + string.Join(", ", parameters) + ")";
+        if (room != null && (target == PhotonTargets.AllBuffered || target == PhotonTargets.OthersBuffered || target == PhotonTargets.AllBufferedViaServer))
+            room.buffered.Add(call);
+        if (target != PhotonTargets.MasterClient || !PhotonNetwork.isMasterClient) PhotonPeerClient.Receive(room, call);
+        if (target == PhotonTargets.MasterClient ? PhotonNetwork.isMasterClient : target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered)
+            Execute(methodName, parameters);
+    }
+
+    /// <summary>Runs the method on every script of this object that marks it [PunRPC] or [RPC] and takes these arguments.</summary>
+    void Execute(string methodName, object[] parameters)
+    {
+        bool named = false, ran = false;
+        foreach (UnityEngine.MonoBehaviour script in GetComponents<UnityEngine.MonoBehaviour>())
+            foreach (MethodInfo m in PhotonNetwork.Methods(script, methodName).ToList())
+            {
+                if (!m.IsDefined(typeof(PunRPC)) && !m.IsDefined(typeof(RPC))) continue;
+                named = true;
+                object[] args = Fit(m.GetParameters(), parameters);
+                if (args == null) continue;
+                ran = true;
+                PhotonNetwork.Invoke(m, script, args);
+            }
+        if (!ran)
+            Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + methodName + "\"" + (named
+                ? " that takes " + parameters.Length + " argument(s): " + string.Join(", ", parameters.Select(p => p == null ? "null" : p.GetType().Name))
+                : " marked with the [PunRPC] or [RPC] attribute!"));
+    }
+
+    object[] Fit(ParameterInfo[] wanted, object[] args)
+    {
+        if (wanted.Length == args.Length + 1 && wanted[args.Length].ParameterType == typeof(PhotonMessageInfo))
+            args = args.Append(new PhotonMessageInfo(PhotonNetwork.player, this)).ToArray();
+        if (wanted.Length != args.Length) return null;
+        for (int i = 0; i < args.Length; i++)
+            if (args[i] == null ? wanted[i].ParameterType.IsValueType : !wanted[i].ParameterType.IsInstanceOfType(args[i])) return null;
+        return args;
+    }
+}
+
+public static class GameObjectExtensions
+{
+    public static PhotonView GetPhotonView(this GameObject go) => go.GetComponent<PhotonView>();
+}
+
+namespace Photon
+{
+    public class MonoBehaviour : UnityEngine.MonoBehaviour
+    {
+        public PhotonView photonView => GetComponent<PhotonView>();
+    }
+}

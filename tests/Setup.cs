@@ -1,0 +1,50 @@
+// Test helpers: the engine is one process-wide world, so tests run one at a time.
+using System;
+using System.IO;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+    /// <summary>A fresh run of the example host on that scene, with its own data folder.</summary>
+    public static string Start(string scene)
+    {
+        string data = Path.Combine(Path.GetTempPath(), "sqtest-" + Guid.NewGuid().ToString("N"));
+        intro.first = true;
+        Host.Start(scene, data);
+        return data;
+    }
+
+    /// <summary>Runs host commands, one a line, and returns what they printed.</summary>
+    public static string Run(params string[] lines) => Capture(() => { foreach (string l in lines) Host.Run(l); });
+
+    /// <summary>What the action printed (the engine's log included).</summary>
+    public static string Capture(Action action)
+    {
+        TextWriter was = Console.Out;
+        var sw = new StringWriter();
+        Console.SetOut(sw);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(was);
+        }
+        return sw.ToString();
+    }
+
+    public static T Get<T>(string path) => Host.Find(path).GetComponent<T>();
+
+    /// <summary>The game scene past the intro, a local match of two set up through the menus and started.</summary>
+    public static gameManager LocalMatch(string w1 = "gun", string w2 = "rocket")
+    {
+        Start("game");
+        Run("frames 200", "submit GameManager/Canvas/menu1/2", "submit GameManager/Canvas/menu2/red", "submit GameManager/Canvas/menu2/blue",
+            "submit GameManager/Canvas/menu3/1", "submit GameManager/Canvas/menu4/grid/" + w1, "submit GameManager/Canvas/menu4/grid/" + w2,
+            "submit GameManager/Canvas/menu4/grid/" + w1, "submit GameManager/Canvas/menu4/grid/" + w2, "frames 2");
+        return Get<gameManager>("GameManager");
+    }
+}
