@@ -67,16 +67,16 @@ public static class GameScene
         gm.winText = Label("win", canvas);
 
         GameObject[] menus = new GameObject[7];
-        foreach (int i in new[] { 0, 1, 2, 3, 4, 6 }) menus[i] = Obj("menu" + i, canvas, "canvas", false);
+        foreach (int i in new[] { 1, 2, 3, 4, 6 }) menus[i] = Obj("menu" + i, canvas, "canvas", false);
+        // The first menu (state 1) holds the mode panel, menu0, beside the player count: choosing the mode renames
+        // the player buttons, which must be active then.
+        menus[0] = Obj("menu0", menus[1]);
         gm.menu0 = menus[0]; gm.menu1 = menus[1]; gm.menu2 = menus[2]; gm.menu3 = menus[3]; gm.menu4 = menus[4]; gm.menu6 = menus[6];
-
-        // menu0: the mode menu; menu1, the first menu: player count, mode, controls and options.
-        Btn("0", menus[0], "mode", "ONLINE", () => gm.menuState(true));
-        Btn("1", menus[0], "mode", "LOCAL", () => gm.menuState(true)).gameObject.AddComponent<selectMe>();
+        Btn("0", menus[0], "mode", "ONLINE");
+        Btn("1", menus[0], "mode", "LOCAL");
         gm.playerButtons = new GameObject[3];
         for (int i = 0; i < 3; i++) gm.playerButtons[i] = Btn((i + 2).ToString(), menus[1], "players", (i + 2).ToString(), () => gm.menuState(true)).gameObject;
         gm.playerButtons[0].AddComponent<selectMe>();
-        Btn("mode", menus[1], null, "MODE", () => gm.certainState(0));
         Btn("back", menus[1], null, "QUIT", () => gm.restart(false));
         Slider bots = Obj("bots", menus[1]).AddComponent<Slider>();
         bots.maxValue = 3;

@@ -332,6 +332,13 @@ public class options : MonoBehaviour {
 	}
 
 	public void SetResolution(){
+		// Steps through the screen's resolutions, back to the first after the last.
+		res = (res + 1) % Screen.resolutions.Length;
+
+		Resolution r = Screen.resolutions [res];
+		Screen.SetResolution (r.width, r.height, fullScreen);
+
+		resB.transform.FindChild ("value").GetComponent<Text> ().text = r.width + " x " + r.height;
 	}
 
 	public void SetMusic(){

@@ -38,13 +38,22 @@ public static class Play
 
     public static T Get<T>(string path) => Host.Find(path).GetComponent<T>();
 
-    /// <summary>The game scene past the intro, a local match of two set up through the menus and started.</summary>
-    public static gameManager LocalMatch(string w1 = "gun", string w2 = "rocket")
+    /// <summary>The game scene past the intro, a local match of two (mode local, two players, red and blue) started.</summary>
+    public static gameManager LocalMatch(string w1 = "gun", string w2 = "rocket", string map = "1")
     {
         Start("game");
-        Run("frames 200", "submit GameManager/Canvas/menu1/2", "submit GameManager/Canvas/menu2/red", "submit GameManager/Canvas/menu2/blue",
-            "submit GameManager/Canvas/menu3/1", "submit GameManager/Canvas/menu4/grid/" + w1, "submit GameManager/Canvas/menu4/grid/" + w2,
-            "submit GameManager/Canvas/menu4/grid/" + w1, "submit GameManager/Canvas/menu4/grid/" + w2, "frames 2");
+        Run("frames 200", "submit GameManager/Canvas/menu1/menu0/1", "submit GameManager/Canvas/menu1/2", "submit GameManager/Canvas/menu2/red", "submit GameManager/Canvas/menu2/blue",
+            "submit GameManager/Canvas/menu3/" + map);
+        ChooseWeapons(w1, w2);
         return Get<gameManager>("GameManager");
     }
+
+    /// <summary>Both players of a two-player match choose w1 then w2 in the weapon menu.</summary>
+    public static void ChooseWeapons(string w1, string w2)
+    {
+        Run("submit GameManager/Canvas/menu4/grid/" + w1, "submit GameManager/Canvas/menu4/grid/" + w2,
+            "submit GameManager/Canvas/menu4/grid/" + w1, "submit GameManager/Canvas/menu4/grid/" + w2, "frames 2");
+    }
+
+    public static Player Fighter(int team) => System.Linq.Enumerable.First(UnityEngine.Object.FindObjectsOfType<Player>(), p => p.team == team);
 }
