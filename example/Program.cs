@@ -39,16 +39,23 @@ public static class Host
         Engine.LoadScene(scene);
     }
 
+    /// <summary>The object at PATH; NAME#N is the Nth object of that name at its level (from 1).</summary>
     public static GameObject Find(string path)
     {
-        string[] parts = path.Split('/');
-        foreach (GameObject root in Engine.Roots().Where(r => r.name == parts[0]))
+        GameObject[] level = Engine.Roots();
+        GameObject g = null;
+        foreach (string part in path.Split('/'))
         {
-            Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
-            if (t != null) return t.gameObject;
+            string[] p = part.Split('#');
+            g = level.Where(o => o.name == p[0]).Skip(p.Length > 1 ? int.Parse(p[1]) - 1 : 0).FirstOrDefault();
+            if (g == null)
+            {
+                Console.WriteLine("no object at " + path);
+                return null;
+            }
+            level = g.transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
         }
-        Console.WriteLine("no object at " + path);
-        return null;
+        return g;
     }
 
     public static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
@@ -88,12 +95,15 @@ public static class Host
                 string text = w.Length > 2 ? rest.Substring(w[1].Length).Trim() : "";
                 if (g.GetComponent<InputField>() != null) g.GetComponent<InputField>().text = text;
                 if (g.GetComponent<Text>() != null) g.GetComponent<Text>().text = text;
+                if (g.GetComponent<Slider>() != null) g.GetComponent<Slider>().value = float.Parse(text);
                 break;
             case "print": if ((g = Find(rest)) != null) Console.WriteLine(Describe(g)); break;
             case "find":
                 foreach (GameObject f in GameObject.FindGameObjectsWithTag(w[1])) Console.WriteLine(PathOf(f.transform) + " " + f.transform.position);
                 break;
             case "seed": UnityEngine.Random.InitState(int.Parse(w[1])); break;
+            case "peer" when w[1] == "rooms": foreach (string r in PhotonPeerClient.RoomList()) Console.WriteLine("room " + r); break;
+            case "peer" when w[1] == "received": foreach (string r in PhotonPeerClient.received) Console.WriteLine("received " + r); break;
             case "peer":
                 bool ok = w[1] == "room" ? PhotonPeerClient.CreateRoom(w[2]) : w[1] == "join" ? PhotonPeerClient.Join(w[2], int.Parse(w[3])) : PhotonPeerClient.Leave();
                 Console.WriteLine("peer " + w[1] + (ok ? " done" : " refused"));

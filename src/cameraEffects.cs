@@ -162,10 +162,6 @@ public class cameraEffects : MonoBehaviour {
 	}
 	private void setFreeze(float f)
 	{
-		
-	}
-	private void setFreeze2(float f)
-	{
         
 		// The longest freeze wins. f = 3 gives 0.2 s. The recovery rate still uses the newest f.
 		if(f/15 > freezeTime)

@@ -741,6 +741,7 @@ public class gameManager : Photon.MonoBehaviour
                         }
                         
                     }
+                    map = int.Parse(msg1.selectedObject.name);
                     string[] extraProp = new string[2] { "map", "players" };
                     PhotonNetwork.CreateRoom(PhotonNetwork.player.name + " Server", true, true, 4, new ExitGames.Client.Photon.Hashtable { { "map", int.Parse(msg1.selectedObject.name) }, { "players", playersTaken } }, extraProp);
                     Debug.Log("SERVER HOSTED LOCALLY");

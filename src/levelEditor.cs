@@ -243,6 +243,7 @@ public class levelEditor : MonoBehaviour
           || Input.GetKey(KeyCode.K)
           || Input.GetKey(KeyCode.L)
           || Input.GetKey(KeyCode.M)
+          || Input.GetKey(KeyCode.N)
           || Input.GetKey(KeyCode.O))
         {
             mouseResetCounter = 0f;
@@ -994,7 +995,7 @@ public class levelEditor : MonoBehaviour
                 
             
         saveText.color = saveTextStartColor;
-               Camera.main.SendMessage("setALot");
+               Camera.main.SendMessage("setALot", 2f);
                 activateLoadPopUp();
                 activateLoadPopUp();
 
@@ -1173,9 +1174,9 @@ public class levelEditor : MonoBehaviour
                         GameObject b = Instantiate(cellPrefab);
                         b.GetComponent<Button>().interactable = true;
                         b.transform.SetParent(grid.transform);
-                        // The shown name is the part before the first dot. A map name containing a
-                        // dot would show, and later load, under a shorter name.
-                        b.transform.FindChild("Text").GetComponent<Text>().text = f.Name.Split('.')[0];
+                        // The shown name is the file name without its extension, so a map name
+                        // containing a dot shows, and loads, under its full name.
+                        b.transform.FindChild("Text").GetComponent<Text>().text = Path.GetFileNameWithoutExtension(f.Name);
                     }
 
                 }

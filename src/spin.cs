@@ -32,12 +32,11 @@ public class spin : MonoBehaviour {
 
     void OnCollisionEnter2D(Collision2D other)
     {
-        // Hits only while it spins faster than a fifth of speed. It always deals 80 damage as team
-        // 0, whatever the damage field holds.
+        // Hits only while it spins faster than a fifth of speed. It deals its damage field as team 0.
         if (other.gameObject.tag == "player" && Mathf.Abs(rig.angularVelocity) > Mathf.Abs(speed)/5)
         {
             other.gameObject.GetComponent<Rigidbody2D>().AddForce(Vector3.Normalize(other.transform.position - transform.position) * 2000);
-            other.gameObject.GetComponent<Player>().TakeDamage(80, 0, Vector3.Normalize(other.transform.position - transform.position));
+            other.gameObject.GetComponent<Player>().TakeDamage(damage, 0, Vector3.Normalize(other.transform.position - transform.position));
         }
     }
 }

@@ -66,8 +66,8 @@ public static class PhotonNetwork
     public static bool LeaveRoom()
     {
         if (room == null) return false;
-        if (room.master == player) cloud.Remove(room);
         room.Remove(player);
+        if (room.playerCount == 0) cloud.Remove(room);
         player.ID = -1;
         room = null;
         return true;

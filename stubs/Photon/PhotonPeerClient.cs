@@ -49,6 +49,10 @@ public static class PhotonPeerClient
         return true;
     }
 
+    /// <summary>The cloud's room list as this client's lobby shows it: name, players/max and the lobby-listed properties.</summary>
+    public static IEnumerable<string> RoomList() => PhotonNetwork.cloud.Where(r => r.visible).Select(r => r.Listed()).Select(i => i.name + " "
+        + i.playerCount + "/" + i.maxPlayers + string.Concat(i.customProperties.Select(p => " " + p.Key + "=" + (p.Value is System.Array a ? string.Join(",", a.Cast<object>()) : p.Value))));
+
     internal static void Receive(Room from, string call)
     {
         if (from != null && from == room) received.Add(call);

@@ -28,9 +28,11 @@ public class PhotonView : UnityEngine.MonoBehaviour
         return view;
     }
 
+    /// <summary>A view destroyed without OnDestroy (a new run of the program) gives up its id.</summary>
     void Awake()
     {
-        while (viewID == 0 || views.ContainsKey(viewID)) viewID = 1000 + ++allocated;
+        PhotonView holder;
+        while (viewID == 0 || views.TryGetValue(viewID, out holder) && holder.gameObject) viewID = 1000 + ++allocated;
         views[viewID] = this;
     }
 

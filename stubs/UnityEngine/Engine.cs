@@ -37,8 +37,10 @@ namespace UnityEngine
             foreach (GameObject g in objects) g.destroyed = true;
             objects.Clear(); doomed.Clear(); pendingAwake.Clear(); scenes.Clear();
             levelToLoad = null; building = 0;
-            Resources.Clear(); PlayerPrefs.DeleteAll(); Input.Clear(); Time.Clear();
+            Resources.Clear(); PlayerPrefs.DeleteAll(); Input.Clear(); Time.Clear(); InControl.InputManager.Devices.Clear();
             Application.loadedLevel = 0; Application.loadedLevelName = "";
+            PhotonPeerClient.Leave(); PhotonNetwork.Disconnect(); PhotonNetwork.offlineMode = false;
+            PhotonNetwork.cloud.Clear(); PhotonPeerClient.received.Clear();
         }
 
         public static void AddScene(string name, Action build) { scenes.Add((name, build)); }

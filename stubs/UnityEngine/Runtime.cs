@@ -41,6 +41,7 @@ namespace UnityEngine
         static readonly HashSet<string> buttonsPressed = new HashSet<string>();
         static readonly bool[] mouse = new bool[3], mousePressed = new bool[3];
         public static Vector3 mousePosition;
+        static Vector3 lastMouse;
 
         public static void SetKey(KeyCode k, bool down)
         {
@@ -62,7 +63,9 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode k) => pressed.Contains(k);
         public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => pressed.Count > 0 || mousePressed.Any(b => b);
-        public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0;
+        /// <summary>The project's mouse-movement axes, "mouse x" and "mouse y", are the mouse's motion since the last frame at the engine's default sensitivity of 0.1.</summary>
+        public static float GetAxis(string name) =>
+            name == "mouse x" ? (mousePosition.x - lastMouse.x) * 0.1f : name == "mouse y" ? (mousePosition.y - lastMouse.y) * 0.1f : axes.TryGetValue(name, out float v) ? v : 0;
         public static float GetAxisRaw(string name) => GetAxis(name);
         public static bool GetButton(string name) => GetAxis(name) != 0;
         public static bool GetButtonDown(string name) => buttonsPressed.Contains(name);
@@ -74,13 +77,14 @@ namespace UnityEngine
             pressed.Clear();
             buttonsPressed.Clear();
             Array.Clear(mousePressed, 0, 3);
+            lastMouse = mousePosition;
         }
         internal static void Clear()
         {
             EndFrame();
             held.Clear(); axes.Clear();
             Array.Clear(mouse, 0, 3);
-            mousePosition = Vector3.zero;
+            mousePosition = lastMouse = Vector3.zero;
         }
     }
 

@@ -96,7 +96,17 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
+        public Text textComponent;
+        string value = "";
+        public string text
+        {
+            get => value;
+            set
+            {
+                this.value = value;
+                if (textComponent != null) textComponent.text = value;
+            }
+        }
     }
 
     public class GridLayoutGroup : MonoBehaviour { }
