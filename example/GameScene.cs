@@ -174,7 +174,8 @@ public static class GameScene
             p.AddComponent<CircleCollider2D>();
             Rigidbody2D rig = p.AddComponent<Rigidbody2D>();
             rig.gravityScale = 0;
-            rig.drag = 2;
+            rig.mass = 2;
+            rig.drag = 5;
             p.AddComponent<PhotonView>();
             enablePlayer enable = p.AddComponent<enablePlayer>();
             enable.play = play;

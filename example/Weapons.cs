@@ -66,7 +66,7 @@ public static class Weapons
             root.AddComponent<followPlayer>();
             GameObject pivot = Obj("pivot", root);
             root.AddComponent<katana>().rot = pivot.transform;
-            Guard<BoxCollider2D>(pivot, "blade").transform.localPosition = new Vector3(0, 0, 1.2f);
+            Guard<BoxCollider2D>(pivot, "blade").transform.localPosition = new Vector3(0, 0, 1.5f);
             return root;
         });
         Button(grid, "charge", 1.5f, 0, true);

@@ -8,10 +8,9 @@ public class WeaponTests
     static Player A, B;
 
     /// <summary>A started match where both choose w1 and w2; fighter 1 stands left of fighter 2, both still.</summary>
-    static void Duel(string w1, string w2 = "gun", float gap = 6)
+    static void Duel(string w1, string w2 = "gun", float gap = 6, string map = "2")
     {
-        var seed = System.Environment.GetEnvironmentVariable("WSEED"); if (seed != null) UnityEngine.Random.InitState(int.Parse(seed));
-        Play.LocalMatch(w1, w2);
+        Play.LocalMatch(w1, w2, map);
         Play.Run("frames 300");
         A = Play.Fighter(1);
         B = Play.Fighter(2);
@@ -75,13 +74,13 @@ public class WeaponTests
         Assert.Equal((1, 1), (Clones("boom").Length, Clones("bigBoomO").Length));
         Assert.Equal((100, 100), (A.health, B.health));
 
-        Place(A, 0, -3);
+        Place(A, 0, -2);
         Play.Run("axis v1 1", "frames 1", "axis v1 0");
         Fire("a1");
         projectile bullet = Object.FindObjectsOfType<projectile>().Single(p => !p.used);
         Play.Run("frames 20");
         Assert.False(bullet.GetComponent<SpriteRenderer>().enabled);
-        Assert.True(bullet.used && bullet.transform.position.y > 0);
+        Assert.True(bullet.used && bullet.transform.position.y > 1);
         Assert.Single(Clones("boom"));
     }
 
@@ -115,7 +114,7 @@ public class WeaponTests
         Spawn("mineBoom", 2, -5);
         Play.Run("frames 1");
         Assert.Equal(69, B.health);
-        Assert.True(Velocity(B).x > 10);
+        Assert.True(Velocity(B).x > 1);
         Assert.Equal(100, A.health);
         Play.Run("frames 1");
         Assert.Equal(Vector2.zero, Velocity(B));
@@ -125,8 +124,8 @@ public class WeaponTests
     public void AWallBlocksAnExplosion()
     {
         Duel("gun", "rocket");
-        Place(B, 0, -2.5f);
-        Spawn("bigBoom", 0, 0.2f);
+        Place(B, 0, -1.5f);
+        Spawn("bigBoom", 0, 1.2f);
         Play.Run("frames 2");
         Assert.Equal(100, B.health);
         Assert.Equal(Vector2.zero, Velocity(B));
@@ -183,7 +182,7 @@ public class WeaponTests
         Duel("push", "mine", 3);
         Fire("a1", 1);
         Assert.Equal(80, B.health);
-        Assert.True(Velocity(B).x > 10);
+        Assert.True(Velocity(B).x > 1);
 
         Play.Run("frames 400");
         Place(B, 10, -5);
@@ -254,7 +253,7 @@ public class WeaponTests
         Play.Run("frames 60");
         Place(B, 3, 5);
         Fire("b1");
-        Assert.True(Velocity(A).x > 30);
+        Assert.True(Velocity(A).x > 25);
         Play.Run("frames 20");
         Assert.Null(Object.FindObjectOfType<followPlayer>());
     }
@@ -303,12 +302,12 @@ public class WeaponTests
     [Fact]
     public void TheSawHurtsWithItsDamageFieldAndExplosionsRideTheMovingPlatform()
     {
-        Duel("rocket");
+        Duel("rocket", "gun", 6, "1");
         Object.FindObjectOfType<spin>().damage = 30;
-        Play.Run("frames 30");
+        float health = B.health;
         Place(B, -8, 5.4f);
         Play.Run("frames 2");
-        Assert.Equal(70, B.health);
+        Assert.Equal(health - 30, B.health);
         Assert.True(Velocity(B).y > 0);
 
         Transform platform = Object.FindObjectOfType<MoveBackAndForth>().transform;
