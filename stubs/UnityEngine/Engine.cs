@@ -37,7 +37,7 @@ namespace UnityEngine
             foreach (GameObject g in objects) g.destroyed = true;
             objects.Clear(); doomed.Clear(); pendingAwake.Clear(); scenes.Clear();
             levelToLoad = null; building = 0;
-            Resources.Clear(); PlayerPrefs.DeleteAll(); Input.Clear(); Time.Clear(); InControl.InputManager.Devices.Clear();
+            Resources.Clear(); PlayerPrefs.DeleteAll(); Input.Clear(); Time.Clear(); Random.InitState(0); InControl.InputManager.Devices.Clear();
             Application.loadedLevel = 0; Application.loadedLevelName = "";
             PhotonPeerClient.Leave(); PhotonNetwork.Disconnect(); PhotonNetwork.offlineMode = false;
             PhotonNetwork.cloud.Clear(); PhotonPeerClient.received.Clear();
@@ -77,10 +77,14 @@ namespace UnityEngine
                 b.started = true;
                 Call(b, "Start");
             }
+            // Physics, with FixedUpdate, runs before Update, and not at all while time stands still.
+            if (Time.deltaTime > 0)
+            {
+                foreach (Behaviour b in live.Where(b => b.started)) if (Running(b)) Call(b, "FixedUpdate");
+                Physics2D.Step(Time.deltaTime);
+            }
             foreach (Behaviour b in live.Where(b => b.started)) if (Running(b)) Call(b, "Update");
             foreach (MonoBehaviour m in live.OfType<MonoBehaviour>()) Resume(m);
-            foreach (Behaviour b in live.Where(b => b.started)) if (Running(b)) Call(b, "FixedUpdate");
-            Physics2D.Step(Time.deltaTime);
             EndFrame();
         }
 
