@@ -10,7 +10,7 @@ public static class Play
     /// <summary>A fresh run of the example host on that scene, with its own data folder.</summary>
     public static string Start(string scene)
     {
-        string data = Path.Combine(Path.GetTempPath(), "sqtest-" + Guid.NewGuid().ToString("N"));
+        string data = Path.Combine(Path.GetTempPath(), "arenatest-" + Guid.NewGuid().ToString("N"));
         intro.first = true;
         Host.Start(scene, data);
         return data;
