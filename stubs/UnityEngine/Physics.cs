@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
@@ -15,11 +13,9 @@ namespace UnityEngine
         public float gravityScale = 1;
         public float mass = 1;
         public float drag;
-        public bool isKinematic;
         internal Vector2 force;
         internal float torque;
         public void AddForce(Vector2 f) { force += f; }
-        public void AddForce(Vector2 f, ForceMode2D mode) { if (mode == ForceMode2D.Force) force += f; else velocity += f / mass; }
         public void AddTorque(float t) { torque += t; }
     }
 
@@ -111,7 +107,6 @@ namespace UnityEngine
         public Vector2 point, normal;
         public float distance;
         public Transform transform => collider == null ? null : collider.transform;
-        public Rigidbody2D rigidbody => collider == null ? null : collider.attachedRigidbody;
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
 
@@ -126,7 +121,6 @@ namespace UnityEngine
         public Collider2D collider;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics2D
@@ -162,14 +156,11 @@ namespace UnityEngine
         {
             foreach (Rigidbody2D rb in UnityEngine.Object.FindObjectsOfType<Rigidbody2D>())
             {
-                if (!rb.isKinematic)
-                {
-                    rb.velocity += (rb.force / rb.mass + gravity * rb.gravityScale) * dt;
-                    rb.velocity *= 1 / (1 + rb.drag * dt);
-                    rb.angularVelocity += rb.torque / rb.mass * Mathf.Rad2Deg * dt;
-                    rb.transform.position += (Vector3)(rb.velocity * dt);
-                    rb.transform.rotation = Quaternion.Euler(0, 0, rb.angularVelocity * dt) * rb.transform.rotation;
-                }
+                rb.velocity += (rb.force / rb.mass + gravity * rb.gravityScale) * dt;
+                rb.velocity *= 1 / (1 + rb.drag * dt);
+                rb.angularVelocity += rb.torque / rb.mass * Mathf.Rad2Deg * dt;
+                rb.transform.position += (Vector3)(rb.velocity * dt);
+                rb.transform.rotation = Quaternion.Euler(0, 0, rb.angularVelocity * dt) * rb.transform.rotation;
                 rb.force = Vector2.zero;
                 rb.torque = 0;
             }

@@ -13,18 +13,13 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static int frameCount { get; private set; }
-        public static float fixedDeltaTime => deltaTime;
         internal static void Advance()
         {
-            frameCount++;
             unscaledDeltaTime = frameTime;
             deltaTime = frameTime * timeScale;
             time += deltaTime;
-            unscaledTime += frameTime;
         }
-        internal static void Clear() { timeScale = 1; deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; }
+        internal static void Clear() { timeScale = 1; deltaTime = unscaledDeltaTime = time = 0; }
     }
 
     public enum KeyCode
@@ -61,12 +56,10 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode k) => held.Contains(k);
         public static bool GetKeyDown(KeyCode k) => pressed.Contains(k);
-        public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => pressed.Count > 0 || mousePressed.Any(b => b);
         /// <summary>The project's mouse-movement axes, "mouse x" and "mouse y", are the mouse's motion since the last frame at the engine's default sensitivity of 0.1.</summary>
         public static float GetAxis(string name) =>
             name == "mouse x" ? (mousePosition.x - lastMouse.x) * 0.1f : name == "mouse y" ? (mousePosition.y - lastMouse.y) * 0.1f : axes.TryGetValue(name, out float v) ? v : 0;
-        public static float GetAxisRaw(string name) => GetAxis(name);
         public static bool GetButton(string name) => GetAxis(name) != 0;
         public static bool GetButtonDown(string name) => buttonsPressed.Contains(name);
         public static bool GetMouseButton(int i) => mouse[i];
@@ -91,7 +84,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine("log: " + message); }
-        public static void LogWarning(object message) { Console.WriteLine("warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("error: " + message); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
     }
@@ -172,12 +164,6 @@ namespace UnityEngine
             Vector3 c = transform.position;
             float unit = orthographicSize / (Screen.height / 2f);
             return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, c.z + p.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            Vector3 c = transform.position;
-            float unit = orthographicSize / (Screen.height / 2f);
-            return new Vector3((w.x - c.x) / unit + Screen.width / 2f, (w.y - c.y) / unit + Screen.height / 2f, w.z - c.z);
         }
         public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward);
     }
