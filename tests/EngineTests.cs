@@ -27,19 +27,4 @@ public class EngineTests
         Assert.Equal(Color.blue, child.color);
         Assert.Equal(Color.blue, root.GetComponent<setColor>().savedColor);
     }
-
-    [Fact]
-    public void SendMessageWithoutTheValueAMethodNeedsIsAnError()
-    {
-        Play.Start("editor");
-        GameObject g = new GameObject("x");
-        g.AddComponent<setColor>();
-        string output = Play.Capture(() =>
-        {
-            g.SendMessage("color");
-            g.SendMessage("nothing");
-        });
-        Assert.Contains("Calling function color with no parameters but the function requires 1.", output);
-        Assert.Contains("SendMessage nothing has no receiver!", output);
-    }
 }

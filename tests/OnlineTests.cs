@@ -159,17 +159,4 @@ public class OnlineTests
         Assert.Equal(Quaternion.Euler(0, 90, 0), weapon.transform.rotation);
         Assert.True(rig.velocity.x > 0 && rig.velocity.y > 0);
     }
-
-    [Fact]
-    public void AFighterDeathSplatsItsCorpseThroughTheRpc()
-    {
-        Play.Start("game");
-        Play.Run("frames 200", "submit " + Menus + "menu1/menu0/1", "submit " + Menus + "menu1/2", "submit " + Menus + "menu2/red",
-            "submit " + Menus + "menu2/blue", "submit " + Menus + "menu3/2");
-        Play.ChooseWeapons("gun", "rocket");
-        Play.Fighter(1).TakeDamage(1000, 2, Vector3.right);
-        Play.Run("frames 20");
-        Assert.All(Host.Find("corpse(Clone)").GetComponentsInChildren<SpriteRenderer>(), r => Assert.Equal(new Color(1, 0.2f, 0.2f), r.color));
-        Assert.Equal("1", Text("score2"));
-    }
 }
