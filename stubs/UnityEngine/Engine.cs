@@ -113,11 +113,13 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
-            if (c is Behaviour b && c.gameObject.activeInHierarchy)
-            {
-                if (building > 0) pendingAwake.Add(b);
-                else Wake(b);
-            }
+            if (c is Behaviour b && c.gameObject.activeInHierarchy) WakeOrDefer(b);
+        }
+
+        static void WakeOrDefer(Behaviour b)
+        {
+            if (building > 0) pendingAwake.Add(b);
+            else Wake(b);
         }
 
         static void WakePending()
@@ -138,18 +140,24 @@ namespace UnityEngine
         {
             foreach (Behaviour b in g.GetComponentsInChildren<Behaviour>(true).ToList())
             {
-                if (!b.gameObject.activeInHierarchy && nowActive) continue;
-                if (nowActive && !b.awoken)
-                {
-                    if (building > 0) pendingAwake.Add(b);
-                    else Wake(b);
-                }
+                if (!ActiveBelow(b.gameObject, g)) continue;
+                if (nowActive && !b.awoken) WakeOrDefer(b);
                 else if (b.awoken && b.enabled)
                 {
                     if (!nowActive && b is MonoBehaviour m) m.routines.Clear();
                     Call(b, nowActive ? "OnEnable" : "OnDisable");
                 }
             }
+        }
+
+        /// <summary>Whether o is active as far up as top: only those change with top's own state.</summary>
+        static bool ActiveBelow(GameObject o, GameObject top)
+        {
+            for (Transform t = o.transform; t != top.transform; t = t.parent)
+            {
+                if (!t.gameObject.activeSelf) return false;
+            }
+            return true;
         }
 
         static MethodInfo[] Methods(Type t, string name)
