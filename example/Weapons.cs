@@ -190,8 +190,7 @@ public static class Weapons
     /// <summary>A weapon root (setColor) over one projectile with a trigger child that relays its hits.</summary>
     public static GameObject Shot(string name, string shot, int forwardForce, int damage, int force, string explosionName, System.Action<projectile> tune = null)
     {
-        GameObject root = Obj(name);
-        root.AddComponent<setColor>();
+        GameObject root = Root(name, 5);
         GameObject p = Obj(shot, root, "projectile");
         projectile proj = p.AddComponent<projectile>();
         proj.forwardForce = forwardForce;
@@ -214,10 +213,8 @@ public static class Weapons
     /// <summary>An explosion whose sprite goes at lifeTime, with a light that fades in its colour.</summary>
     public static GameObject Blast(string name, float aoe, float damage, float force)
     {
-        GameObject root = Obj(name);
-        setColor sc = root.AddComponent<setColor>();
-        sc.lifeTime = 1;
-        sc.disableAllBefore = true;
+        GameObject root = Root(name, 1);
+        root.GetComponent<setColor>().disableAllBefore = true;
         explosion e = root.AddComponent<explosion>();
         e.aoe = aoe;
         e.damage = damage;
