@@ -87,16 +87,9 @@ public static class PhotonNetwork
     {
         foreach (UnityEngine.MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
         {
-            MethodInfo m = Methods(script, methodName).FirstOrDefault();
+            MethodInfo m = Engine.Methods(script.GetType(), methodName).FirstOrDefault();
             if (m != null) Invoke(m, script, m.GetParameters().Length == 0 ? null : args);
         }
-    }
-
-    internal static IEnumerable<MethodInfo> Methods(object script, string name)
-    {
-        for (Type t = script.GetType(); t != null && t != typeof(UnityEngine.MonoBehaviour); t = t.BaseType)
-            foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (m.Name == name) yield return m;
     }
 
     internal static void Invoke(MethodInfo m, object script, object[] args)

@@ -63,7 +63,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
     {
         bool named = false, ran = false;
         foreach (UnityEngine.MonoBehaviour script in GetComponents<UnityEngine.MonoBehaviour>())
-            foreach (MethodInfo m in PhotonNetwork.Methods(script, methodName).ToList())
+            foreach (MethodInfo m in Engine.Methods(script.GetType(), methodName))
             {
                 if (!m.IsDefined(typeof(PunRPC)) && !m.IsDefined(typeof(RPC))) continue;
                 named = true;

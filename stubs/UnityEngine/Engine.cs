@@ -160,7 +160,7 @@ namespace UnityEngine
             return true;
         }
 
-        static MethodInfo[] Methods(Type t, string name)
+        internal static MethodInfo[] Methods(Type t, string name)
         {
             if (!methods.TryGetValue((t, name), out MethodInfo[] found))
             {
