@@ -137,7 +137,7 @@ public class EditorTests
     public void EscapeThePadsMenuButtonAndTheEditorButtonLoadTheGame(string command)
     {
         Play.Run(command, "frames 1");
-        Assert.Equal("game", Application.loadedLevelName);
+        Assert.Equal(0, Application.loadedLevel);
     }
 
     [Fact]

@@ -231,7 +231,7 @@ public class OptionsTests
             float d = cam.position.magnitude;
             Assert.InRange(d, 14.99f, 50.01f);
             Assert.True((cam.forward + cam.position / d).magnitude < 1e-3f);
-            near = Mathf.Min(near, d);
+            near = System.Math.Min(near, d);
             far = Mathf.Max(far, d);
         }
         Assert.True(near < 16 && far > 49);

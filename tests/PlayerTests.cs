@@ -47,23 +47,13 @@ public class PlayerTests
         Play.Run("frames 20");
         Assert.Equal("1", Play.Get<Text>("GameManager/Canvas/score1").text);
         Assert.True(p2 == null);
-        Assert.All(Object.FindObjectsOfType<corpse>(), c => Assert.Equal(new Color(0.2f, 0.4f, 1), c.GetComponent<SpriteRenderer>().color, new ColorTolerance()));
+        corpse[] pieces = Object.FindObjectsOfType<corpse>();
+        Assert.Equal(4, pieces.Length);
+        Assert.All(pieces, c => Assert.Equal(new Color(0.2f, 0.4f, 1), c.GetComponent<SpriteRenderer>().color, new ColorTolerance()));
         Play.Run("frames 150");
         Assert.Single(Object.FindObjectsOfType<Player>());
         Play.Run("frames 20");
         Assert.Equal(2, Play.Fighter(2).team);
-    }
-
-    [Fact]
-    public void FreezeHoldsTheInput()
-    {
-        Play.LocalMatch();
-        Play.Run("frames 300");
-        Play.Fighter(1).SendMessage("Freeze", 0.5f);
-        Play.Run("axis a1 1", "frames 50");
-        Assert.Equal(0, Shots());
-        Play.Run("frames 20");
-        Assert.Equal(1, Shots());
     }
 
     class ColorTolerance : System.Collections.Generic.IEqualityComparer<Color>

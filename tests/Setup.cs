@@ -7,10 +7,19 @@ using UnityEngine;
 
 public static class Play
 {
-    /// <summary>A fresh run of the example host on that scene, with its own data folder.</summary>
+    static readonly string data = Path.Combine(Path.GetTempPath(), "arenatest-" + Environment.ProcessId);
+
+    static Play() { AppDomain.CurrentDomain.ProcessExit += (s, e) => Clear(); }
+
+    static void Clear()
+    {
+        if (Directory.Exists(data)) Directory.Delete(data, true);
+    }
+
+    /// <summary>A fresh run of the example host on that scene, with an empty data folder, deleted when the tests end.</summary>
     public static string Start(string scene)
     {
-        string data = Path.Combine(Path.GetTempPath(), "arenatest-" + Guid.NewGuid().ToString("N"));
+        Clear();
         intro.first = true;
         Host.Start(scene, data);
         return data;

@@ -244,7 +244,7 @@ public class WeaponTests
         Duel("katana", "charge");
         Fire("a1", 1);
         Transform pivot = Object.FindObjectOfType<katana>().rot;
-        float Swing() => (pivot.localEulerAngles.x + 180) % 360 - 180;
+        float Swing() => (pivot.localRotation.eulerAngles.x + 180) % 360 - 180;
         float from = Swing();
         Place(A, -5, 0);
         Play.Run("frames 20");

@@ -4,13 +4,13 @@ namespace UnityStandardAssets.ImageEffects
 {
     public class Fisheye : UnityEngine.MonoBehaviour
     {
-        public float strengthX = 0.05f;
-        public float strengthY = 0.05f;
+        public float strengthX;
+        public float strengthY;
     }
 
     public class VignetteAndChromaticAberration : UnityEngine.MonoBehaviour
     {
-        public float intensity = 0.036f;
-        public float chromaticAberration = 0.2f;
+        public float intensity;
+        public float chromaticAberration;
     }
 }

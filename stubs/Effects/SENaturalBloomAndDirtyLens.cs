@@ -1,5 +1,5 @@
 // Stands in for the SE Natural Bloom & Dirty Lens image effect: its bloom strength only, nothing is drawn.
 public class SENaturalBloomAndDirtyLens : UnityEngine.MonoBehaviour
 {
-    public float bloomIntensity = 0.05f;
+    public float bloomIntensity;
 }

@@ -14,7 +14,7 @@ namespace InControl
         public static InputDevice ActiveDevice => Devices.Count > 0 ? Devices[Devices.Count - 1] : InputDevice.Null;
 
         /// <summary>Called by the engine at the end of every frame.</summary>
-        public static void EndFrame()
+        internal static void EndFrame()
         {
             foreach (InputDevice d in Devices) d.Commit();
             InputDevice.Null.Commit();
@@ -31,18 +31,11 @@ namespace InControl
         public TwoAxisInputControl RightStick { get; } = new TwoAxisInputControl();
         public bool MenuWasPressed => menu;
         public float LeftMotor { get; private set; }
-        public float RightMotor { get; private set; }
 
         public void PressMenu() { menu = true; }
 
-        public void Vibrate(float leftMotor, float rightMotor)
-        {
-            LeftMotor = leftMotor;
-            RightMotor = rightMotor;
-        }
-
-        public void Vibrate(float intensity) { Vibrate(intensity, intensity); }
-        public void StopVibration() { Vibrate(0, 0); }
+        public void Vibrate(float intensity) { LeftMotor = intensity; }
+        public void StopVibration() { Vibrate(0); }
 
         internal void Commit()
         {

@@ -30,7 +30,7 @@ public static class PhotonNetwork
 
     public static bool connected => online || offline;
     public static ConnectionState connectionStateDetailed => connected ? ConnectionState.Connected : ConnectionState.Disconnected;
-    public static PhotonPlayer player { get; } = new PhotonPlayer(true, "");
+    public static PhotonPlayer player { get; } = new PhotonPlayer("");
     public static Room room { get; private set; }
     public static bool inRoom => room != null;
     public static bool isMasterClient => offline || inRoom && room.master == player;

@@ -16,7 +16,7 @@ public static class PhotonPeerClient
         if (PhotonNetwork.cloud.Exists(r => r.name == name)) return false;
         Leave();
         room = new Room { name = name, maxPlayers = 4 };
-        player = new PhotonPlayer(false, "Peer");
+        player = new PhotonPlayer("Peer");
         room.Add(player);
         PhotonNetwork.cloud.Add(room);
         return true;
@@ -30,7 +30,7 @@ public static class PhotonPeerClient
             return false;
         Leave();
         room = target;
-        player = new PhotonPlayer(false, name);
+        player = new PhotonPlayer(name);
         player.SetCustomProperties(new Hashtable { { "guests", guests }, { "players", Enumerable.Range(1, guests).ToArray() } });
         room.Add(player);
         received.AddRange(room.buffered);

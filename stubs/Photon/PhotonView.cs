@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, AllBuffered, OthersBuffered }
 
 public class PunRPC : System.Attribute { }
 
@@ -19,7 +19,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
     public int ownerId;
 
     public bool isMine => ownerId == PhotonNetwork.player.ID || ownerId == 0 && PhotonNetwork.isMasterClient;
-    public PhotonPlayer owner => PhotonNetwork.room?.players.Find(p => p.ID == ownerId);
 
     public static PhotonView Find(int viewID)
     {
@@ -51,11 +50,9 @@ public class PhotonView : UnityEngine.MonoBehaviour
         }
         Room room = PhotonNetwork.room;
         string call = viewID + " " + methodName + "(" + string.Join(", ", parameters) + ")";
-        if (room != null && (target == PhotonTargets.AllBuffered || target == PhotonTargets.OthersBuffered || target == PhotonTargets.AllBufferedViaServer))
-            room.buffered.Add(call);
-        if (target != PhotonTargets.MasterClient || !PhotonNetwork.isMasterClient) PhotonPeerClient.Receive(room, call);
-        if (target == PhotonTargets.MasterClient ? PhotonNetwork.isMasterClient : target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered)
-            Execute(methodName, parameters);
+        if (room != null && target != PhotonTargets.All) room.buffered.Add(call);
+        PhotonPeerClient.Receive(room, call);
+        if (target != PhotonTargets.OthersBuffered) Execute(methodName, parameters);
     }
 
     /// <summary>Runs the method on every script of this object that marks it [PunRPC] or [RPC] and takes these arguments.</summary>
@@ -80,8 +77,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
 
     object[] Fit(ParameterInfo[] wanted, object[] args)
     {
-        if (wanted.Length == args.Length + 1 && wanted[args.Length].ParameterType == typeof(PhotonMessageInfo))
-            args = args.Append(new PhotonMessageInfo(PhotonNetwork.player, this)).ToArray();
         if (wanted.Length != args.Length) return null;
         for (int i = 0; i < args.Length; i++)
             if (args[i] == null ? wanted[i].ParameterType.IsValueType : !wanted[i].ParameterType.IsInstanceOfType(args[i])) return null;

@@ -62,15 +62,10 @@ public class Room : RoomInfo
 public class PhotonPlayer
 {
     public string name;
-    public readonly bool isLocal;
     public int ID { get; internal set; } = -1;
     public Hashtable customProperties { get; } = new Hashtable();
 
-    public PhotonPlayer(bool isLocal, string name)
-    {
-        this.isLocal = isLocal;
-        this.name = name;
-    }
+    public PhotonPlayer(string name) { this.name = name; }
 
     public void SetCustomProperties(Hashtable propertiesToSet) { Room.Merge(customProperties, propertiesToSet); }
 }

@@ -10,10 +10,10 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public class Routine
+        internal class Routine
         {
-            public IEnumerator body;
-            public float waitUntil;
+            internal IEnumerator body;
+            internal float waitUntil;
         }
 
         static readonly List<GameObject> objects = new List<GameObject>();
@@ -38,7 +38,7 @@ namespace UnityEngine
             objects.Clear(); doomed.Clear(); pendingAwake.Clear(); scenes.Clear();
             levelToLoad = null; building = 0;
             Resources.Clear(); PlayerPrefs.DeleteAll(); Input.Clear(); Time.Clear(); Random.InitState(0); InControl.InputManager.Devices.Clear();
-            Application.loadedLevel = 0; Application.loadedLevelName = "";
+            Application.loadedLevel = 0;
             PhotonPeerClient.Leave(); PhotonNetwork.Disconnect(); PhotonNetwork.offlineMode = false;
             PhotonNetwork.cloud.Clear(); PhotonPeerClient.received.Clear();
         }
@@ -58,7 +58,6 @@ namespace UnityEngine
         {
             foreach (GameObject g in Live().Where(g => g.transform.parent == null && !g.keep && !g.isAsset)) DestroyNow(g);
             Application.loadedLevel = index;
-            Application.loadedLevelName = scenes[index].name;
             Build(scenes[index].build);
         }
         public static void LoadScene(string name) { LoadScene(SceneIndex(name)); }
@@ -194,7 +193,7 @@ namespace UnityEngine
         /// SendMessage: every component of the object with a method of that name, private ones included. args null
         /// means no value.
         /// </summary>
-        public static bool Send(GameObject g, string name, object[] args, bool requireReceiver)
+        internal static bool Send(GameObject g, string name, object[] args, bool requireReceiver)
         {
             bool received = false;
             foreach (Component c in g.components.ToList())
@@ -345,8 +344,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Engine).Assembly;
                 foreach (FieldInfo f in t.GetFields(All | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized && !engine) continue;
-                    if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.IsInitOnly || !engine && !f.IsPublic) continue;
                     if (engine && (f.Name == "awoken" || f.Name == "started" || f.FieldType == typeof(List<Routine>))) continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map));
                 }

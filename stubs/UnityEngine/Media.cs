@@ -25,9 +25,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public Dictionary<string, object> parameters = new Dictionary<string, object>();
+        internal Dictionary<string, object> parameters = new Dictionary<string, object>();
         public void SetBool(string n, bool v) { parameters[n] = v; }
-        public bool GetBool(string n) => parameters.TryGetValue(n, out object v) && (bool)v;
         public void SetInteger(string n, int v) { parameters[n] = v; }
         public int GetInteger(string n) => parameters.TryGetValue(n, out object v) ? (int)v : 0;
     }
@@ -56,10 +55,9 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        public Vector3[] positions = new Vector3[2];
-        public float startWidth, endWidth;
-        public void SetPosition(int i, Vector3 p) { positions[i] = p; }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+        public float startWidth;
+        public void SetPosition(int i, Vector3 p) { }
+        public void SetWidth(float start, float end) { startWidth = start; }
     }
 
     public class TrailRenderer : Renderer { }
@@ -71,8 +69,7 @@ namespace UnityEngine
         public float startRotation;
         public Color startColor = Color.white;
         public bool enableEmission = true;
-        public bool isPlaying;
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class Light : Behaviour

@@ -22,9 +22,8 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
-        internal Vector2 Center => transform.position + (Vector3)Vector2.Scale(offset, transform.lossyScale);
+        internal Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+        internal Vector2 Center => transform.position;
         internal abstract bool Contains(Vector2 p);
         internal abstract bool Overlaps(Vector2 c, float r);
         internal abstract bool Overlaps(Collider2D other);
@@ -110,11 +109,7 @@ namespace UnityEngine
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
 
-    public struct RaycastHit
-    {
-        public Vector3 point, normal;
-        public float distance;
-    }
+    public struct RaycastHit { }
 
     public class Collision2D
     {
@@ -126,7 +121,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
-        public const int DefaultRaycastLayers = ~4;
+        internal const int DefaultRaycastLayers = ~4;
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         static List<Collider2D> Colliders(int mask) =>

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public const float frameTime = 1 / 60f;
+        internal const float frameTime = 1 / 60f;
         public static float timeScale = 1;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
@@ -107,7 +107,6 @@ namespace UnityEngine
         public static string dataPath = "Assets";
         public static bool isEditor => false;
         public static int loadedLevel { get; internal set; }
-        public static string loadedLevelName { get; internal set; } = "";
         public static bool quitRequested;
         public static void LoadLevel(int index) { Engine.RequestLoad(index); }
         public static void LoadLevel(string name) { Engine.RequestLoad(Engine.SceneIndex(name)); }
@@ -117,7 +116,6 @@ namespace UnityEngine
     public struct Resolution
     {
         public int width, height;
-        public override string ToString() => width + " x " + height;
     }
 
     public static class Screen
@@ -140,7 +138,7 @@ namespace UnityEngine
         static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
         public static int GetInt(string key, int fallback = 0) => prefs.TryGetValue(key, out object v) ? (int)v : fallback;
         public static void SetInt(string key, int value) { prefs[key] = value; }
-        public static void DeleteAll() { prefs.Clear(); }
+        internal static void DeleteAll() { prefs.Clear(); }
     }
 
     public class WaitForSeconds
@@ -150,15 +148,12 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class RPC : Attribute { }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
-        public float aspect => (float)Screen.width / Screen.height;
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
             Vector3 c = transform.position;

@@ -43,7 +43,7 @@ namespace UnityEngine.UI
 {
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
+        public Color highlightedColor;
     }
 
     public class Graphic : MonoBehaviour
@@ -70,23 +70,20 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    public class Toggle : Selectable
-    {
-        public bool isOn;
-    }
+    public class Toggle : Selectable { }
 
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue, maxValue = 1;
+        public float maxValue = 1;
         float current;
         public float value
         {
             get => current;
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Mathf.Clamp(value, 0, maxValue);
                 if (v == current) return;
                 current = v;
                 onValueChanged.Invoke(v);
@@ -135,5 +132,5 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.SceneManagement
 {
-    public static class SceneManager { }
+    internal static class SceneManager { }
 }
