@@ -70,6 +70,12 @@ public static class EditorScene
         Kit.Btn("confirm", ui, null, "Y/N", () => ed.StartCoroutine(ed.WaitForInput()));
         InputField content = Kit.Obj("content", ui).AddComponent<InputField>();
         Kit.Btn("saveRaw", ui, null, "SAVE RAW", () => ed.save(ed.mapSaveName.text, content.text));
+
+        buttonSound sound = ui.AddComponent<buttonSound>();
+        sound.au = Kit.Audio(ui, null);
+        sound.buttonClip = new AudioClip("button");
+        sound.clickClip = new AudioClip("click");
+        foreach (Button b in ui.GetComponentsInChildren<Button>(true)) b.onClick.AddListener(sound.submitSound);
     }
 
     /// <summary>Layer 2 (ignore raycast) keeps the held copies out of the editor's ray and overlap tests; placing sets 9.</summary>

@@ -100,7 +100,7 @@ public static class GameScene
         Btn("back", menus[2], null, "BACK", () => gm.restart(false));
 
         // menu3: maps; menu4: weapons, 12 a screen.
-        for (int i = 1; i <= 8; i++) Btn(i.ToString(), menus[3], "mapSelect", "MAP " + i);
+        for (int i = 1; i <= 8; i++) Btn(i.ToString(), menus[3], "mapSelect", "MAP " + i, music.playRandom);
         Btn("back", menus[3], null, "BACK", () => gm.restart(false));
         gm.weaponTurnText = Label("turn", menus[4], "PLAYER 1 WEAPON 1");
         GameObject weaponGrid = Obj("grid", menus[4]);
@@ -125,6 +125,7 @@ public static class GameScene
         Btn("back", menus[6], null, "BACK", () => gm.restart(false));
 
         BuildOptions(canvas, menus[1], bloom, fish, vig, light);
+        foreach (Button b in canvas.GetComponentsInChildren<Button>(true)) if (b.tag == "mode" || b.name == "back") b.onClick.AddListener(music.playMenu);
         BuildPrefabs();
     }
 

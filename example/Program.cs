@@ -7,6 +7,7 @@ using InControl;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
 
 public static class Host
 {
@@ -71,6 +72,7 @@ public static class Host
             case "frames": Engine.Frames(int.Parse(w[1])); break;
             case "submit":
                 if ((g = Find(rest)) == null) break;
+                if (!g.activeInHierarchy) { Console.WriteLine(rest + " is hidden"); break; }
                 EventSystem es = EventSystem.current;
                 if (es == null) { Console.WriteLine("the EventSystem is off"); break; }
                 es.SetSelectedGameObject(g);
@@ -78,11 +80,11 @@ public static class Host
                 foreach (MonoBehaviour m in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
                 {
                     MethodInfo submit = m.GetType().GetMethod("OnSubmit", new[] { typeof(BaseEventData) });
-                    if (submit != null) submit.Invoke(m, new object[] { data });
+                    if (submit != null) Logged(() => submit.Invoke(m, new object[] { data }), m.GetType().Name + ".OnSubmit");
                 }
                 Click(g);
                 break;
-            case "click": if ((g = Find(rest)) != null) Click(g); break;
+            case "click": if ((g = Find(rest)) != null && g.activeInHierarchy) Click(g); break;
             case "key": Input.SetKey(Key(w[1]), true); Engine.Frame(); Input.SetKey(Key(w[1]), false); break;
             case "hold": Input.SetKey(Key(w[1]), true); break;
             case "release": Input.SetKey(Key(w[1]), false); break;
@@ -114,10 +116,22 @@ public static class Host
 
     static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 
+    /// <summary>The Button's onClick; submit calls it even when the scene's OnSubmit has just hidden the button.</summary>
     static void Click(GameObject g)
     {
         Button b = g.GetComponent<Button>();
-        if (b != null && b.interactable && g.activeInHierarchy) b.onClick.Invoke();
+        if (b != null && b.interactable) Logged(b.onClick.Invoke, g.name + ".onClick");
+    }
+
+    /// <summary>Runs an event handler; an exception is logged and the host goes on, as the engine does.</summary>
+    static void Logged(Action handler, string where)
+    {
+        try { handler(); }
+        catch (Exception e)
+        {
+            if (e is TargetInvocationException) e = e.InnerException;
+            Debug.LogError(e.GetType().Name + ": " + e.Message + " (" + where + ")");
+        }
     }
 
     static void Pad(string[] w)
@@ -142,6 +156,10 @@ public static class Host
         if (g.GetComponent<Image>() != null) s += ", image " + g.GetComponent<Image>().color;
         if (g.GetComponent<SpriteRenderer>() != null) s += ", sprite " + g.GetComponent<SpriteRenderer>().color;
         if (g.GetComponent<Slider>() != null) s += ", slider " + g.GetComponent<Slider>().value;
+        if (g.GetComponent<AudioSource>() is AudioSource au) s += ", clip " + au.clip?.name + (au.isPlaying ? " playing" : " stopped") + ", one-shot " + au.lastOneShot?.name + ", volume " + au.volume;
+        if (g.GetComponent<SENaturalBloomAndDirtyLens>() != null) s += ", bloom " + g.GetComponent<SENaturalBloomAndDirtyLens>().bloomIntensity;
+        if (g.GetComponent<Fisheye>() is Fisheye f) s += ", fisheye " + f.strengthX + "/" + f.strengthY;
+        if (g.GetComponent<VignetteAndChromaticAberration>() is VignetteAndChromaticAberration v) s += ", vignette " + v.intensity + ", chromatic aberration " + v.chromaticAberration;
         return s;
     }
 }

@@ -171,8 +171,7 @@ public class EditorTests
         Save("gone");
         Select();
         File.Delete(maps + "gone.sqbrwlMap");
-        var e = Assert.Throws<TargetInvocationException>(() => Host.Run("submit Canvas/loadDelete/delete"));
-        Assert.IsType<FileNotFoundException>(e.InnerException);
+        Assert.Contains("error: FileNotFoundException: File does not exists, cannot delete (levelEditor.OnSubmit)", Play.Run("submit Canvas/loadDelete/delete"));
     }
 
     [Fact]

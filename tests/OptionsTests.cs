@@ -104,26 +104,24 @@ public class OptionsTests
     public void MusicManagerPlaysItsClipsAndOutlivesTheReloadAlone()
     {
         Play.Start("game");
-        Play.Run("frames 1");
+        Play.Run("frames 200", "submit GameManager/Canvas/menu1/menu0/1");
         musicManager music = Play.Get<musicManager>("musicManager");
         AudioSource au = music.GetComponent<AudioSource>();
-        Application.LoadLevel(0);
-        Play.Run("frames 2");
-        Assert.Equal(new Object[] { music }, Object.FindObjectsOfType<musicManager>());
-
         music.SetVolume(4);
-        music.playMenu();
         au.Stop();
-        music.playMenu();
+        Play.Run("submit GameManager/Canvas/menu1/menu0/1");
         Assert.Equal((0.4f, "menu", false), (au.volume, au.clip.name, au.isPlaying));
         music.playLevelEditor();
         Assert.Equal(("editor", true), (au.clip.name, au.isPlaying));
-        music.playRandom();
+        Play.Run("submit GameManager/Canvas/menu1/2", "submit GameManager/Canvas/menu2/red", "submit GameManager/Canvas/menu2/blue", "submit GameManager/Canvas/menu3/1");
         Assert.StartsWith("track", au.clip.name);
         music.playWhat();
         Assert.StartsWith("track", au.lastOneShot.name);
         string log = Play.Capture(() => { music.setTotalHealth(200); music.updateCurrentTotalHealth(30); });
         Assert.Equal("log: HEalth Set to: 200\nlog: m_currentTotalHealth Damage: 30\n", log.Replace("\r", ""));
+        Application.LoadLevel(0);
+        Play.Run("frames 2");
+        Assert.Equal(new Object[] { music }, Object.FindObjectsOfType<musicManager>());
     }
 
     [Fact]
@@ -156,13 +154,8 @@ public class OptionsTests
         Assert.True(Cam.GetComponent<VignetteAndChromaticAberration>().chromaticAberration > 0);
 
         Play.Start("editor");
-        s = Kit.Obj("sound").AddComponent<buttonSound>();
-        s.au = Kit.Audio(s.gameObject, null);
-        s.buttonClip = new AudioClip("button");
-        s.Sound();
-        s.Sound();
-        Play.Run("frames 1");
-        Assert.Equal("button", s.au.lastOneShot.name);
+        Play.Run("submit Canvas/mirror", "frames 1");
+        Assert.Equal("click", Play.Get<AudioSource>("Canvas").lastOneShot.name);
         Assert.True(Play.Get<VignetteAndChromaticAberration>("cameraRig/Main Camera").chromaticAberration > 0);
     }
 
