@@ -287,6 +287,15 @@ public class gameManager : Photon.MonoBehaviour
     /// </summary>
     public void StartMatch()
     {
+        // A local match runs in Photon's offline mode, which cannot start while connected.
+        if (!onlineMode)
+        {
+            if (PhotonNetwork.connected)
+            {
+                PhotonNetwork.Disconnect();
+            }
+            PhotonNetwork.offlineMode = true;
+        }
         ShowScore();
         foreach (GameObject p in GameObject.FindGameObjectsWithTag("player"))
         {
@@ -602,7 +611,6 @@ public class gameManager : Photon.MonoBehaviour
                     currentButtonAssign++;
 
                 }
-                PhotonNetwork.offlineMode = true;
                 onlineMode = false;
             }
         }
@@ -684,6 +692,7 @@ public class gameManager : Photon.MonoBehaviour
 
                 if (onlineMode && localTurn)
                 {
+                    photonView.RPC("takeColor", PhotonTargets.AllBuffered, msg1.selectedObject.GetPhotonView().viewID, playersInLobby[currentPlayer - 1]);
                     if (currentPlayer < players)
                     {
                         currentPlayer += 1;

@@ -50,7 +50,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void HostingMakesTheRoomThenColoursStepTheTurnAndReachTheOthersBuffered()
+    public void HostingMakesTheRoomThenColoursAreTakenForEveryoneAndStepTheTurn()
     {
         Hosting(3);
         Room room = PhotonNetwork.room;
@@ -63,8 +63,9 @@ public class OnlineTests
         Assert.True(Host.Find(Menus + "menu2").activeInHierarchy);
 
         Play.Run("submit " + Menus + "menu2/red", "peer join Y 1");
+        Assert.False(Play.Get<Button>(Menus + "menu2/red").interactable);
         Assert.Equal("PLAYER 2 COLOR", Text("menu2/turn"));
-        Assert.Equal(new[] { "1 updateColorText(PLAYER 2 COLOR)" }, PhotonPeerClient.received);
+        Assert.Equal(new[] { "1 takeColor(11, 1)", "1 updateColorText(PLAYER 2 COLOR)" }, PhotonPeerClient.received);
         Play.Run("submit " + Menus + "menu2/blue");
         Assert.True(Host.Find(Menus + "menu4").activeInHierarchy);
     }

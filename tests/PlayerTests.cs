@@ -54,6 +54,18 @@ public class PlayerTests
         Assert.Equal(2, Play.Fighter(2).team);
     }
 
+    [Theory]
+    [InlineData("submit GameManager/Canvas/menu1/2")]
+    [InlineData("submit GameManager/Canvas/menu1/menu0/1", "submit GameManager/Canvas/menu1/2", "click GameManager/Canvas/menu2/back", "submit GameManager/Canvas/menu1/2")]
+    [InlineData("submit GameManager/Canvas/menu1/menu0/0", "submit GameManager/Canvas/menu1/menu0/1", "submit GameManager/Canvas/menu1/2")]
+    public void EveryWayIntoALocalMatchSplatsTheCorpseInTheDeadFightersColour(params string[] way)
+    {
+        Play.LocalMatch("gun", "rocket", "1", way);
+        Play.Fighter(2).TakeDamage(200, 1, Vector3.right);
+        Play.Run("frames 20");
+        Assert.All(Object.FindObjectsOfType<corpse>(), c => Assert.Equal(new Color(0.2f, 0.4f, 1), c.GetComponent<SpriteRenderer>().color, new ColorTolerance()));
+    }
+
     [Fact]
     public void FreezeHoldsTheInput()
     {

@@ -38,12 +38,13 @@ public static class Play
 
     public static T Get<T>(string path) => Host.Find(path).GetComponent<T>();
 
-    /// <summary>The game scene past the intro, a local match of two (mode local, two players, red and blue) started.</summary>
-    public static gameManager LocalMatch(string w1 = "gun", string w2 = "rocket", string map = "1")
+    /// <summary>The game scene past the intro, a local match of two (way in, by default mode local and two players; red and blue) started.</summary>
+    public static gameManager LocalMatch(string w1 = "gun", string w2 = "rocket", string map = "1", params string[] way)
     {
         Start("game");
-        Run("frames 200", "submit GameManager/Canvas/menu1/menu0/1", "submit GameManager/Canvas/menu1/2", "submit GameManager/Canvas/menu2/red", "submit GameManager/Canvas/menu2/blue",
-            "submit GameManager/Canvas/menu3/" + map);
+        Run("frames 200");
+        Run(way.Length > 0 ? way : new[] { "submit GameManager/Canvas/menu1/menu0/1", "submit GameManager/Canvas/menu1/2" });
+        Run("submit GameManager/Canvas/menu2/red", "submit GameManager/Canvas/menu2/blue", "submit GameManager/Canvas/menu3/" + map);
         ChooseWeapons(w1, w2);
         return Get<gameManager>("GameManager");
     }
