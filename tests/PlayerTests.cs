@@ -47,13 +47,31 @@ public class PlayerTests
         Play.Run("frames 20");
         Assert.Equal("1", Play.Get<Text>("GameManager/Canvas/score1").text);
         Assert.True(p2 == null);
-        corpse[] pieces = Object.FindObjectsOfType<corpse>();
-        Assert.Equal(4, pieces.Length);
-        Assert.All(pieces, c => Assert.Equal(new Color(0.2f, 0.4f, 1), c.GetComponent<SpriteRenderer>().color, new ColorTolerance()));
+        CorpseIsBlue();
         Play.Run("frames 150");
         Assert.Single(Object.FindObjectsOfType<Player>());
         Play.Run("frames 20");
         Assert.Equal(2, Play.Fighter(2).team);
+    }
+
+    [Theory]
+    [InlineData("submit GameManager/Canvas/menu1/2")]
+    [InlineData("submit GameManager/Canvas/menu1/menu0/1", "submit GameManager/Canvas/menu1/2", "click GameManager/Canvas/menu2/back", "submit GameManager/Canvas/menu1/2")]
+    [InlineData("submit GameManager/Canvas/menu1/menu0/0", "submit GameManager/Canvas/menu1/menu0/1", "submit GameManager/Canvas/menu1/2")]
+    public void EveryWayIntoALocalMatchSplatsTheCorpseInTheDeadFightersColour(params string[] way)
+    {
+        Play.LocalMatch("gun", "rocket", "1", way);
+        Play.Fighter(2).TakeDamage(200, 1, Vector3.right);
+        Play.Run("frames 20");
+        CorpseIsBlue();
+    }
+
+    /// <summary>The four corpse pieces in player 2's blue.</summary>
+    static void CorpseIsBlue()
+    {
+        corpse[] pieces = Object.FindObjectsOfType<corpse>();
+        Assert.Equal(4, pieces.Length);
+        Assert.All(pieces, c => Assert.Equal(new Color(0.2f, 0.4f, 1), c.GetComponent<SpriteRenderer>().color, new ColorTolerance()));
     }
 
     class ColorTolerance : System.Collections.Generic.IEqualityComparer<Color>
