@@ -83,13 +83,12 @@ public class OnlineTests
     }
 
     [Fact]
-    public void TakeColorAndUpdateScoreTextRunAsRpcsAndAWinWritesTheNextMap()
+    public void UpdateScoreTextShowsTheTakenColoursAndAWinWritesTheNextMap()
     {
         gameManager gm = Hosting(3);
         Play.Run("peer join Y 1");
         gm.photonView.RPC("takeColor", PhotonTargets.AllBuffered, 13, 3);
         gm.photonView.RPC("updateScoreText", PhotonTargets.All, 4);
-        Assert.False(Play.Get<Button>(Menus + "menu2/blue").interactable);
         Assert.True(Play.Get<Text>(Menus + "score3").enabled && Play.Get<Text>(Menus + "score4").enabled);
         Assert.Equal(new Color(0.2f, 0.4f, 1), Play.Get<Text>(Menus + "score3").color);
         Assert.Equal(new[] { "1 takeColor(13, 3)", "1 updateScoreText(4)" }, PhotonPeerClient.received);

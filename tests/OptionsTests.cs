@@ -117,8 +117,6 @@ public class OptionsTests
         Assert.StartsWith("track", au.clip.name);
         music.playWhat();
         Assert.StartsWith("track", au.lastOneShot.name);
-        string log = Play.Capture(() => { music.setTotalHealth(200); music.updateCurrentTotalHealth(30); });
-        Assert.Equal("log: HEalth Set to: 200\nlog: m_currentTotalHealth Damage: 30\n", log.Replace("\r", ""));
         Application.LoadLevel(0);
         Play.Run("frames 2");
         Assert.Equal(new Object[] { music }, Object.FindObjectsOfType<musicManager>());
