@@ -105,7 +105,7 @@ public class OnlineTests
         Play.Run("peer join Y 1");
         Assert.Equal(1, typeof(gameManager).GetField("extras", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gm));
         Play.Run("peer leave");
-        Assert.Equal(new[] { false, true, false, false }, (bool[])PhotonNetwork.room.customProperties["players"]);
+        Assert.Equal(new[] { false, true, false, false }, (bool[])PhotonNetwork.GetRoomList().Single().customProperties["players"]);
     }
 
     [Fact]

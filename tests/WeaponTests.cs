@@ -121,6 +121,17 @@ public class WeaponTests
     }
 
     [Fact]
+    public void ARocketBurstingOnTheFloorHurtsAFighterBesideIt()
+    {
+        Duel("rocket");
+        Place(A, -1, -6);
+        Place(B, 1, -8);
+        Play.Run("axis v1 -1", "frames 1", "axis v1 0");
+        Fire("a1", 30);
+        Assert.True(B.health < 100);
+    }
+
+    [Fact]
     public void AWallBlocksAnExplosion()
     {
         Duel("gun", "rocket");
@@ -319,6 +330,9 @@ public class WeaponTests
         float dx = boom.position.x - platform.position.x;
         Play.Run("frames 20");
         Assert.Equal(dx, boom.position.x - platform.position.x, 3);
+        Assert.Null(boom.parent);
+        Play.Run("frames 240");
+        Assert.True(platform != null);
     }
 
     [Fact]

@@ -18,11 +18,13 @@ public class Room : RoomInfo
     internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
     internal readonly List<string> buffered = new List<string>();
     internal string[] lobbyProperties = new string[0];
+    /// <summary>The cloud's properties: copies of what CreateRoom and SetCustomProperties sent.</summary>
+    internal readonly Hashtable sent = new Hashtable();
     int actors;
 
     internal PhotonPlayer master => players.Count > 0 ? players[0] : null;
 
-    public void SetCustomProperties(Hashtable propertiesToSet) { Merge(customProperties, propertiesToSet); }
+    public void SetCustomProperties(Hashtable propertiesToSet) { Merge(customProperties, propertiesToSet); Merge(sent, propertiesToSet, true); }
 
     internal void Add(PhotonPlayer p)
     {
@@ -42,21 +44,23 @@ public class Room : RoomInfo
     {
         var info = new RoomInfo { name = name, playerCount = playerCount, maxPlayers = maxPlayers, open = open, visible = visible };
         foreach (string key in lobbyProperties)
-            if (customProperties.ContainsKey(key)) info.customProperties[key] = customProperties[key];
+            if (sent.ContainsKey(key)) info.customProperties[key] = Copy(sent[key]);
         return info;
     }
 
     /// <summary>As PUN: only string keys are taken, and a null value removes its key.</summary>
-    internal static void Merge(Hashtable into, Hashtable from)
+    internal static void Merge(Hashtable into, Hashtable from, bool copy = false)
     {
         if (from == null) return;
         foreach (KeyValuePair<object, object> e in from)
         {
             if (!(e.Key is string)) continue;
             if (e.Value == null) into.Remove(e.Key);
-            else into[e.Key] = e.Value;
+            else into[e.Key] = copy ? Copy(e.Value) : e.Value;
         }
     }
+
+    static object Copy(object value) => value is System.Array a ? a.Clone() : value;
 }
 
 public class PhotonPlayer

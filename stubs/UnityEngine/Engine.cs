@@ -191,13 +191,13 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// SendMessage: every component of the object with a method of that name, private ones included. args null
+        /// SendMessage: every MonoBehaviour of the object with a method of that name, private ones included. args null
         /// means no value.
         /// </summary>
         public static bool Send(GameObject g, string name, object[] args, bool requireReceiver)
         {
             bool received = false;
-            foreach (Component c in g.components.ToList())
+            foreach (MonoBehaviour c in g.components.OfType<MonoBehaviour>().ToList())
             {
                 if (c.destroyed) continue;
                 MethodInfo[] ms = Methods(c.GetType(), name);

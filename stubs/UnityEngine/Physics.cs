@@ -25,7 +25,9 @@ namespace UnityEngine
         public Vector2 offset;
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         internal Vector2 Center => transform.position + (Vector3)Vector2.Scale(offset, transform.lossyScale);
+        /// <summary>Truly inside: a point on the edge, within Rounding, is outside, as rays from it see it.</summary>
         internal abstract bool Contains(Vector2 p);
+        internal const float Rounding = 1e-4f;
         internal abstract bool Overlaps(Vector2 c, float r);
         internal abstract bool Overlaps(Collider2D other);
         /// <summary>Distance along dir to the shape's edge, or -1; 0 when the origin is inside.</summary>
@@ -36,7 +38,7 @@ namespace UnityEngine
     {
         public Vector2 size = new Vector2(1, 1);
         internal Vector2 Half { get { Vector3 s = transform.lossyScale; return new Vector2(Math.Abs(size.x * s.x) / 2, Math.Abs(size.y * s.y) / 2); } }
-        internal override bool Contains(Vector2 p) { Vector2 c = Center, h = Half; return Math.Abs(p.x - c.x) <= h.x && Math.Abs(p.y - c.y) <= h.y; }
+        internal override bool Contains(Vector2 p) { Vector2 c = Center, h = Half; return Math.Abs(p.x - c.x) < h.x - Rounding && Math.Abs(p.y - c.y) < h.y - Rounding; }
         internal override bool Overlaps(Vector2 p, float r)
         {
             Vector2 c = Center, h = Half;
@@ -74,9 +76,9 @@ namespace UnityEngine
                 }
                 tmax = Math.Min(tmax, far);
             }
-            if (tmin > tmax || tmax < 0 || tmin < 0) return -1;
+            if (tmin > tmax || tmax < 0 || tmin < -Rounding) return -1;
             normal = n;
-            return tmin;
+            return Math.Max(tmin, 0);
         }
     }
 
@@ -84,7 +86,7 @@ namespace UnityEngine
     {
         public float radius = 0.5f;
         internal float Radius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); } }
-        internal override bool Contains(Vector2 p) => Vector2.Distance(p, Center) <= Radius;
+        internal override bool Contains(Vector2 p) => Vector2.Distance(p, Center) < Radius - Rounding;
         internal override bool Overlaps(Vector2 p, float r) => Vector2.Distance(p, Center) <= Radius + r;
         internal override bool Overlaps(Collider2D other) => other is CircleCollider2D c ? Overlaps(c.Center, c.Radius) : other.Overlaps(Center, Radius);
         internal override float Cast(Vector2 o, Vector2 d, out Vector2 normal)
@@ -95,9 +97,9 @@ namespace UnityEngine
             float b = Vector2.Dot(m, d), c = Vector2.Dot(m, m) - Radius * Radius, disc = b * b - c;
             if (disc < 0) return -1;
             float t = -b - (float)Math.Sqrt(disc);
-            if (t < 0) return -1;
+            if (t < -Rounding) return -1;
             normal = (o + d * t - Center).normalized;
-            return t;
+            return Math.Max(t, 0);
         }
     }
 
