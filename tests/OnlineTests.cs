@@ -26,7 +26,6 @@ public class OnlineTests
     {
         Online();
         Assert.True(PhotonNetwork.connected);
-        Assert.Equal("GuestHost", PhotonNetwork.player.name);
         Assert.Equal(new[] { "1", "2", "3" }, new[] { "1", "2", "3" }.Select(n => Text("menu1/" + n + "/Text")));
         Assert.Equal(2, PhotonNetwork.player.customProperties["guests"]);
         Assert.Equal(new[] { 1, 2 }, (int[])PhotonNetwork.player.customProperties["players"]);

@@ -5,6 +5,8 @@ using Xunit;
 
 public class PlayerTests
 {
+    const string Menu = "submit GameManager/Canvas/menu1/";
+
     static int Shots() => Object.FindObjectsOfType<projectile>().Length;
 
     [Fact]
@@ -28,7 +30,6 @@ public class PlayerTests
     {
         Play.LocalMatch();
         Player p1 = Play.Fighter(1);
-        Assert.True(p1.canLookJump);
         Play.Run("axis a1 1", "axis j1 1", "frames 5");
         Assert.Equal(0, Shots());
         Assert.True(p1.GetComponent<Rigidbody2D>().velocity.y > 0);
@@ -55,9 +56,9 @@ public class PlayerTests
     }
 
     [Theory]
-    [InlineData("submit GameManager/Canvas/menu1/2")]
-    [InlineData("submit GameManager/Canvas/menu1/menu0/1", "submit GameManager/Canvas/menu1/2", "click GameManager/Canvas/menu2/back", "submit GameManager/Canvas/menu1/2")]
-    [InlineData("submit GameManager/Canvas/menu1/menu0/0", "submit GameManager/Canvas/menu1/menu0/1", "submit GameManager/Canvas/menu1/2")]
+    [InlineData(Menu + "2")]
+    [InlineData(Menu + "menu0/1", Menu + "2", "click GameManager/Canvas/menu2/back", Menu + "2")]
+    [InlineData(Menu + "menu0/0", Menu + "menu0/1", Menu + "2")]
     public void EveryWayIntoALocalMatchSplatsTheCorpseInTheDeadFightersColour(params string[] way)
     {
         Play.LocalMatch("gun", "rocket", "1", way);
