@@ -773,7 +773,7 @@ public class gameManager : Photon.MonoBehaviour
                 {
                     weaponHolder = playersInLobby[currentPlayer - 1];
                     // AllBuffered also runs takeWeapon on this client, which is how the weapon
-                    // gets stored online. takeWeapon does not carry followPlayer.
+                    // gets stored online. takeWeapon does not carry followPlayer, so it is stored below.
                     photonView.RPC("takeWeapon", PhotonTargets.AllBuffered, weaponHolder, weaponNumber, msg1.selectedObject.name, msg1.selectedObject.GetComponent<cooldown>().cd, msg1.selectedObject.GetComponent<cooldown>().pushback);
                 }
                 else
@@ -787,8 +787,7 @@ public class gameManager : Photon.MonoBehaviour
                         {
                             if (onlineMode)
                             {
-                                
-                               
+                                follow11 = msg1.selectedObject.GetComponent<cooldown>().followPlayer;
                             }
                             else
                             {

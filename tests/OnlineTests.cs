@@ -74,10 +74,11 @@ public class OnlineTests
     {
         Hosting(3);
         Play.Run("submit " + Menus + "menu2/red", "submit " + Menus + "menu2/blue", "peer join Y 1");
-        Play.ChooseWeapons("gun", "rocket");
-        Assert.Contains("1 takeWeapon(1, 1, gun, 0.3, 150)", PhotonPeerClient.received);
+        Play.ChooseWeapons("katana", "rocket");
+        Assert.Contains("1 takeWeapon(1, 1, katana, 0.5, 0)", PhotonPeerClient.received);
         Assert.Equal(4, PhotonPeerClient.received.Count(r => r.Contains("takeWeapon")));
-        Assert.Equal(new[] { "gun", "gun" }, Object.FindObjectsOfType<Player>().Select(p => p.fire1));
+        Assert.Equal(new[] { "katana", "katana" }, Object.FindObjectsOfType<Player>().Select(p => p.fire1));
+        Assert.All(Object.FindObjectsOfType<Player>(), p => Assert.True(p.follow1));
         Assert.Equal(new[] { "rocket", "rocket" }, Object.FindObjectsOfType<Player>().Select(p => p.fire2));
     }
 
