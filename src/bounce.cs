@@ -37,19 +37,21 @@ public class bounce : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		life+=Time.deltaTime;
+		// Width grows 0.4/s for 0.8s to about w=0.32 (drawn 0.032). It then shrinks 1/s, so it is
+		// gone about 0.32s later. w changes once a frame, and every line takes the same width.
+		if(life<0.8f)
+			w+=Time.deltaTime*0.4f;
+		else if(w>0)
+			w-=Time.deltaTime*1;
 		foreach(LineRenderer l in lines){
 			Renderer r=l.GetComponent<Renderer>();
 			Color c=r.material.GetColor("_Color");
 			r.material.SetColor("_Color",new Color(c.r,c.g,c.b,0.3f));
-			// Width grows 0.4/s for 0.8s to about w=0.32 (drawn 0.032). It then shrinks 1/s, so it
-			// is gone about 0.32s later.
 			if(life<0.8f){
-				w+=Time.deltaTime*0.4f;
 				l.SetWidth(w/10,w/10);
 			}else{
 				if(w>0){
 					r.material.SetColor("_Color",new Color(c.r,c.g,c.b,1));
-					w-=Time.deltaTime*1;
 					l.SetWidth(w/10,w/10);
 				}else{
 					w=0;

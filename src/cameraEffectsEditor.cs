@@ -54,7 +54,7 @@ public class cameraEffectsEditor : MonoBehaviour {
 	void setShake(float f){
 		if(f>shake){
 			shake=f;
-			otherEffects=f;
+			setOther(f);
 		}
 	}
 

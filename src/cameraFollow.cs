@@ -19,7 +19,7 @@ public class cameraFollow : MonoBehaviour {
             
         }else
         {
-            player = GameObject.FindGameObjectWithTag("Player").transform;
+            player = GameObject.FindGameObjectWithTag("Player")?.transform;
         }
 		
 	}

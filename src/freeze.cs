@@ -22,7 +22,7 @@ public class freeze : MonoBehaviour {
 					RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector3.Normalize(each.transform.position-transform.position), 100f, mask);
 					// Only enemies within 30 degrees of forward, closer than 8 units and in direct
 					// line of sight are hit.
-					if (Vector3.Angle(transform.forward, Vector3.Normalize(each.transform.position-transform.position)) < 30f && !targets.Contains(each.transform) && hit.transform.root == each.transform && Vector3.Distance(transform.position, each.transform.position) < 8f){
+					if (Vector3.Angle(transform.forward, Vector3.Normalize(each.transform.position-transform.position)) < 30f && !targets.Contains(each.transform) && hit.transform != null && hit.transform.root == each.transform && Vector3.Distance(transform.position, each.transform.position) < 8f){
 						targets.Add(each.transform);
 						// Freeze strength falls with distance: 7 units gives 0.4, and 3 units
 						// gives 2, clamped to 1.

@@ -183,7 +183,8 @@ public class gameManager : Photon.MonoBehaviour
             }
         }
 
-        if (Input.GetKey(KeyCode.Escape))
+        // Only the press counts: a held key would quit from the first menu of the reloaded scene.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             restart(true);
         }
@@ -597,7 +598,8 @@ public class gameManager : Photon.MonoBehaviour
                 onlineMode = true;
                 PhotonNetwork.ConnectUsingSettings("0.0.1.1");
                 Debug.Log(PhotonNetwork.connectionStateDetailed);
-                PhotonNetwork.player.name = "GuestHost";
+                // Each host gets its own room name; a second room of the same name could not be made.
+                PhotonNetwork.player.name = "GuestHost" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
 
             }
             else

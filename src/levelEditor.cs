@@ -298,7 +298,7 @@ public class levelEditor : MonoBehaviour
             mouseResetCounter = 10f;
         }
 
-         if (Input.GetAxis("mouse x") > 0.1f || Input.GetAxis("mouse y") > 0.1f)
+         if (Mathf.Abs(Input.GetAxis("mouse x")) > 0.1f || Mathf.Abs(Input.GetAxis("mouse y")) > 0.1f)
          {
              mouseMoving = true;
          }
@@ -425,9 +425,9 @@ public class levelEditor : MonoBehaviour
                 if (targetedGobjMirror != null)
                 {
                     Debug.LogError(1);
-                    // When the mirror lands on the same cell as the original (the centre column),
-                    // the ghost is destroyed instead of being placed twice.
-                    if (targetedGobjMirror.transform.position != targetedGobj.transform.position)
+                    // When the mirror lands on the same cell as the original (the centre column) or
+                    // on a cell that holds a block, the ghost is destroyed instead of being placed.
+                    if (targetedGobjMirror.transform.position != targetedGobj.transform.position && currentMap.getTileAt(targetedGobjMirror.transform.position) == null)
                     {
                         Debug.LogError(2);
                         targetedGobjMirror.transform.parent = mapBase.transform;
@@ -508,8 +508,8 @@ public class levelEditor : MonoBehaviour
 
                             // A cell on the centre column maps onto itself (x 5 gives 5), so no
                             // second block is spawned there and the same cell is not registered
-                            // twice.
-                            if (middle + diff != prevMousePos.x)
+                            // twice. Nor is one spawned on a mirror cell that holds a block.
+                            if (middle + diff != prevMousePos.x && currentMap.getTileAt(new Vector2(middle + diff, prevMousePos.y)) == null)
                             {
                                 Debug.LogError("SAME POSITION!!");
                                 GameObject block2 = (GameObject)Instantiate(Resources.Load("mapEditor/" + currentBlockString), new Vector3(middle + diff, prevMousePos.y, 0), Quaternion.identity);
@@ -600,14 +600,14 @@ public class levelEditor : MonoBehaviour
         }
 
        
-        if (delete)
+        if (delete && targetedGobj != null)
         {
             Vector3 pf = Camera.main.ScreenToWorldPoint(cursorPosition);
             pf = new Vector3(Mathf.Round(pf.x), Mathf.Round(pf.y), 0);
 
             // The radius covers the held block's footprint plus a small margin: floor(scale/2) +
-            // 0.3. A 5-wide block gives 2.3 and a 1-wide block gives 0.3. This needs targetedGobj
-            // set, and targetedGobjMirror too while mirroring is on.
+            // 0.3. A 5-wide block gives 2.3 and a 1-wide block gives 0.3. Nothing is deleted until a
+            // block is held; targetedGobjMirror is needed too while mirroring is on.
             Collider2D[] objs = Physics2D.OverlapCircleAll(targetedGobj.transform.position, Mathf.Floor(targetedGobj.transform.localScale.x / 2) + 0.3f);
            
             if (mirrorObjects)

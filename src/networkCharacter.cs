@@ -33,9 +33,10 @@ public class networkCharacter : Photon.MonoBehaviour {
         }
         else
         {
-            // Moves 15% of the remaining gap each frame, so the speed of the catch-up depends on
-            // frame rate. Rotation is received but never applied here.
+            // Moves and turns 15% of the remaining gap each frame, so the speed of the catch-up
+            // depends on frame rate.
             transform.position = Vector3.Lerp(transform.position, realposition, 0.15f);
+            transform.rotation = Quaternion.Lerp(transform.rotation, realrotation, 0.15f);
         }
     }
     public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)

@@ -12,13 +12,13 @@ public class particleRot : MonoBehaviour {
 	/// </summary>
 	void Update(){
 		if (x) {
-			parts.startRotation = transform.root.rotation.eulerAngles.x;
+			parts.startRotation = transform.root.rotation.eulerAngles.x * Mathf.Deg2Rad;
 		}
 		if (y) {
-			parts.startRotation = transform.root.rotation.eulerAngles.y;
+			parts.startRotation = transform.root.rotation.eulerAngles.y * Mathf.Deg2Rad;
 		}
 		if (z) {
-			parts.startRotation = transform.root.rotation.eulerAngles.z;
+			parts.startRotation = transform.root.rotation.eulerAngles.z * Mathf.Deg2Rad;
 		}
 	}
 }

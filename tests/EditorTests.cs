@@ -35,6 +35,7 @@ public class EditorTests
     [Fact]
     public void GamepadPlacesAndDeletesWithTheMirrorAndWithoutIt()
     {
+        Assert.DoesNotContain("Exception", Play.Run("pad righttrigger 1", "frames 1", "pad righttrigger 0", "frames 1"));
         Hold("1x1");
         Play.Run("pad rightstick 1 0", "frames 54", "pad rightstick 0 0", "pad lefttrigger 1", "frames 1", "pad lefttrigger 0", "frames 1");
         Assert.True(Has(8, 0) && Has(2, 0));
@@ -54,6 +55,18 @@ public class EditorTests
         Click(-12.8f, 2);
         Assert.Equal(2, Placed);
         Assert.Equal(5, Tiles);
+    }
+
+    [Fact]
+    public void NoMirrorIsPlacedIntoAnOccupiedCellByClickOrDrag()
+    {
+        Hold("1x1");
+        Play.Run("click Canvas/mirror");
+        Click(8, 5);
+        Click(9, 5);
+        Play.Run("click Canvas/mirror", Mouse(2, 5), "frames 1", "mousebutton 0 1", "frames 1", Mouse(1, 5), "frames 1", "mousebutton 0 0", "frames 1");
+        Assert.Equal(4, Placed);
+        Assert.Equal(7, Tiles);
     }
 
     [Fact]

@@ -61,7 +61,7 @@ public class GameFlowTests
     public void EscapeQuitsOnTheFirstMenuAndReloadsElsewhere()
     {
         Play.Start("game");
-        Play.Run("frames 200", "submit GameManager/Canvas/menu1/2", "key Escape", "frames 1");
+        Play.Run("frames 200", "submit GameManager/Canvas/menu1/2", "hold Escape", "frames 3", "release Escape");
         Assert.False(Application.quitRequested);
         Assert.True(Host.Find("GameManager/Canvas/menu1").activeInHierarchy);
         Assert.False(Host.Find("intro").activeSelf);

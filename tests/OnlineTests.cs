@@ -51,12 +51,15 @@ public class OnlineTests
     [Fact]
     public void HostingMakesTheRoomThenColoursAreTakenForEveryoneAndStepTheTurn()
     {
-        Hosting(3);
+        // Another host's room is already listed.
+        Online();
+        PhotonPeerClient.CreateRoom("GuestHost Server");
+        Play.Run("submit " + Menus + "menu6/host", "submit " + Menus + "menu3/3");
         Room room = PhotonNetwork.room;
-        Assert.Equal("GuestHost Server", room.name);
+        Assert.Matches("^GuestHost.+ Server$", room.name);
         Assert.True(room.visible && room.open);
         Assert.Equal(4, room.maxPlayers);
-        RoomInfo listed = PhotonNetwork.GetRoomList().Single();
+        RoomInfo listed = PhotonNetwork.GetRoomList().Single(r => r.name == room.name);
         Assert.Equal(3, listed.customProperties["map"]);
         Assert.Equal(new[] { true, true, false, false }, (bool[])listed.customProperties["players"]);
         Assert.True(Host.Find(Menus + "menu2").activeInHierarchy);
@@ -134,9 +137,10 @@ public class OnlineTests
         mine.AddComponent<PhotonView>();
         networkCharacter owner = mine.AddComponent<networkCharacter>();
         mine.transform.position = new Vector3(2, 3, 0);
+        mine.transform.rotation = Quaternion.Euler(0, 0, 90);
         var write = new PhotonStream(true, null);
         owner.OnPhotonSerializeView(write, new PhotonMessageInfo());
-        Assert.Equal(new object[] { new Vector3(2, 3, 0), Quaternion.identity }, write.ToArray());
+        Assert.Equal(new object[] { new Vector3(2, 3, 0), Quaternion.Euler(0, 0, 90) }, write.ToArray());
 
         GameObject copy = new GameObject("copy");
         copy.AddComponent<PhotonView>().ownerId = 7;
@@ -147,6 +151,7 @@ public class OnlineTests
         Assert.Equal(0.3f, copy.transform.position.x, 3);
         Play.Run("frames 60");
         Assert.Equal(2, copy.transform.position.x, 2);
+        Assert.Equal(Quaternion.Euler(0, 0, 90), copy.transform.rotation);
 
         GameObject weapon = new GameObject("weapon");
         weapon.AddComponent<rpcStartScript>();

@@ -250,9 +250,10 @@ public class OptionsTests
     public void CameraFollowKeepsToThePlayer()
     {
         Play.Start("editor");
-        GameObject player = Kit.Obj("p", null, "Player").At(3, 4);
         Transform cam = Kit.Obj("camera").AddComponent<cameraFollow>().transform;
         cam.position = new Vector3(0, 0, -10);
+        Assert.DoesNotContain("Exception", Play.Run("frames 1"));
+        GameObject player = Kit.Obj("p", null, "Player").At(3, 4);
         Engine.Frames(2);
         Assert.Equal(new Vector3(3, 4, -10), cam.position);
         player.transform.position = new Vector3(-1, 2, 0);

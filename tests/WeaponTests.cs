@@ -146,8 +146,11 @@ public class WeaponTests
     public void TheLaserBouncesFourTimesAndHurtsEachEnemyOnce()
     {
         Duel("laser");
-        Fire("a1", 65);
+        Fire("a1", 30);
         bounce laser = Object.FindObjectOfType<bounce>();
+        // The beam widens 0.04 a second drawn, the same for every line.
+        Assert.All(laser.lines, l => Assert.Equal(0.4f / 10 * 30 / 60, l.startWidth, 3));
+        Play.Run("frames 35");
         for (int i = 0; i < 4; i++) Assert.Equal(i % 2 == 0 ? 14.49f : -14.49f, laser.lines[i].transform.position.x, 3);
         Assert.Equal(49, B.health);
         Assert.Equal((4, 1), (Clones("bounceO").Length, Clones("bounceO2").Length));
@@ -298,7 +301,7 @@ public class WeaponTests
         o.transform.rotation = Quaternion.Euler(30, 0, 0);
         GameObject shieldO = (GameObject)Object.Instantiate(Resources.Load("shieldO"));
         Play.Run("frames 1");
-        Assert.Equal(30, o.GetComponent<ParticleSystem>().startRotation, 2);
+        Assert.Equal(30 * Mathf.Deg2Rad, o.GetComponent<ParticleSystem>().startRotation, 4);
         DynamicLight light = boom.GetComponentInChildren<DynamicLight>();
         Assert.Equal((Red.r, Red.g, Red.b), (light.lightMaterial.color.r, light.lightMaterial.color.g, light.lightMaterial.color.b));
         Assert.InRange(light.lightMaterial.color.a, 0.1f, 0.2f);

@@ -198,7 +198,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        internal const float Deg2Rad = PI / 180f;
+        public const float Deg2Rad = PI / 180f;
         internal const float Rad2Deg = 180f / PI;
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static float Floor(float f) => (float)Math.Floor(f);

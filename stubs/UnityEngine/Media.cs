@@ -66,6 +66,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
+        /// <summary>In radians, as the engine's.</summary>
         public float startRotation;
         public Color startColor = Color.white;
         public bool enableEmission = true;
