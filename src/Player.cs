@@ -73,7 +73,7 @@ public class Player : MonoBehaviour {
 		foreach (projectile proj in go.GetComponentsInChildren<projectile> (true)) {
 			proj.team = team;
 		}
-		rig.AddForce ((Vector2)(-aim * pushback));
+		rig.AddForce (-aim * pushback);
 		if (follow) {
 			go.SendMessage ("GetPlayer", transform);
 		}

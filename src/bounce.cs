@@ -119,7 +119,7 @@ public class bounce : MonoBehaviour {
 		// hitting its own start point.
 		if(hit.transform!=null&&cantHit!=hit.transform){
 			cantHit=hit.transform;
-			myDir=(Vector3)Vector2.Reflect(dir, hit.normal);
+			myDir=Vector2.Reflect(dir, hit.normal);
 			myPos=(Vector3)hit.point+new Vector3(myDir.x,myDir.y)*0.01f;
 
 			lines[i].SetPosition(1,hit.point);

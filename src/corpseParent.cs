@@ -10,9 +10,9 @@ public class corpseParent : MonoBehaviour {
 		byte r = (byte)((hex & 0xFF0000) >> 16);
 		byte g = (byte)((hex & 0xFF00) >> 8);
 		byte b = (byte)(hex & 0xFF);
-		float rr=(float)int.Parse(r.ToString())/255;
-		float gg=(float)int.Parse(g.ToString())/255;
-		float bb=(float)int.Parse(b.ToString())/255;
+		float rr=r/255f;
+		float gg=g/255f;
+		float bb=b/255f;
 		
 		foreach(Rigidbody2D r2 in gameObject.GetComponentsInChildren<Rigidbody2D>()){
 			float size=Random.Range(0.2f,0.4f);

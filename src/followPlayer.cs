@@ -49,7 +49,7 @@ public class followPlayer : MonoBehaviour {
 		if (charge) {
 			rig.angularVelocity *= 3f;
 			rig.velocity *= 0.0f;
-			rig.velocity = (Vector2)(transform.forward * 2000f * Time.deltaTime);
+			rig.velocity = transform.forward * 2000f * Time.deltaTime;
 		}
 	}
 }

@@ -28,7 +28,7 @@ public class freeze : MonoBehaviour {
 						// gives 2, clamped to 1.
 						each.transform.SendMessage("Freeze", Mathf.Clamp((8f-Vector3.Distance(transform.position, each.transform.position))/2.5f, 0.25f, 1f));
 
-						Camera.main.SendMessage("setShake", (float).7);
+						Camera.main.SendMessage("setShake", .7f);
 					}
 				}
 			}

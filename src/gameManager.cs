@@ -395,11 +395,10 @@ public class gameManager : Photon.MonoBehaviour
 
     void SpawnPlayer(int i)
     {
-        GameObject p = this.gameObject;
         int pId = i;
         // The random spawn range in Random.Range(int, int) leaves out its upper bound, so x is
         // -10..9 and y is -7..6.
-        p = (GameObject)Instantiate(Resources.Load("player"), new Vector3(Random.Range(-10, 10), Random.Range(-7, 7), 0), Quaternion.identity);
+        GameObject p = (GameObject)Instantiate(Resources.Load("player"), new Vector3(Random.Range(-10, 10), Random.Range(-7, 7), 0), Quaternion.identity);
 
         // Online, a local slot is mapped through playersInLobby to the lobby player id that owns
         // the colors and weapons. Controls still use the local slot number i.
@@ -573,13 +572,11 @@ public class gameManager : Photon.MonoBehaviour
     }
 
 
-    public void OnSubmit(UnityEngine.EventSystems.BaseEventData p)
+    public void OnSubmit(UnityEngine.EventSystems.BaseEventData eventData)
     {
-        UnityEngine.EventSystems.BaseEventData msg1 = p;
-
-        if (msg1.selectedObject.tag == "mode")
+        if (eventData.selectedObject.tag == "mode")
         {
-            if (msg1.selectedObject.name == "0")
+            if (eventData.selectedObject.name == "0")
             {
 
                 // Online, the player buttons are numbered from 1. Offline they are numbered from
@@ -619,10 +616,10 @@ public class gameManager : Photon.MonoBehaviour
 
       
 
-        if (msg1.selectedObject.tag == "players")
+        if (eventData.selectedObject.tag == "players")
         {
             // The button's name is the player count, for example "3".
-            players = int.Parse(msg1.selectedObject.name);
+            players = int.Parse(eventData.selectedObject.name);
             playerControllers = new PlayerInstance[players];
             for (int i = 0; i < players; i++)
             {
@@ -662,39 +659,39 @@ public class gameManager : Photon.MonoBehaviour
             }
 
         }
-        if (msg1.selectedObject.GetComponent<Button>().interactable)
+        if (eventData.selectedObject.GetComponent<Button>().interactable)
         {
 
-            if (msg1.selectedObject.tag == "color")
+            if (eventData.selectedObject.tag == "color")
             {
                 // Offline, a color can be taken only once, so its button is disabled. Online,
                 // takeColor disables the button when the RPC arrives.
                 if (!onlineMode)
                 {
-                    msg1.selectedObject.GetComponent<Button>().interactable = false;
+                    eventData.selectedObject.GetComponent<Button>().interactable = false;
                 }
                 if (localTurn)
                 {
                     switch (currentPlayer)
                     {
                         case 1:
-                            c1 = msg1.selectedObject.GetComponent<Image>().color;
+                            c1 = eventData.selectedObject.GetComponent<Image>().color;
                             break;
                         case 2:
-                            c2 = msg1.selectedObject.GetComponent<Image>().color;
+                            c2 = eventData.selectedObject.GetComponent<Image>().color;
                             break;
                         case 3:
-                            c3 = msg1.selectedObject.GetComponent<Image>().color;
+                            c3 = eventData.selectedObject.GetComponent<Image>().color;
                             break;
                         case 4:
-                            c4 = msg1.selectedObject.GetComponent<Image>().color;
+                            c4 = eventData.selectedObject.GetComponent<Image>().color;
                             break;
                     }
                 }
 
                 if (onlineMode && localTurn)
                 {
-                    photonView.RPC("takeColor", PhotonTargets.AllBuffered, msg1.selectedObject.GetPhotonView().viewID, playersInLobby[currentPlayer - 1]);
+                    photonView.RPC("takeColor", PhotonTargets.AllBuffered, eventData.selectedObject.GetPhotonView().viewID, playersInLobby[currentPlayer - 1]);
                     if (currentPlayer < players)
                     {
                         currentPlayer += 1;
@@ -731,13 +728,13 @@ public class gameManager : Photon.MonoBehaviour
 
             
 
-            if (msg1.selectedObject.tag == "host")
+            if (eventData.selectedObject.tag == "host")
             {
                 hosting = true;
                 certainState(3);
 
             }
-            if (msg1.selectedObject.tag == "mapSelect")
+            if (eventData.selectedObject.tag == "mapSelect")
             {
                 if (onlineMode && hosting)
                 {
@@ -752,31 +749,31 @@ public class gameManager : Photon.MonoBehaviour
                         }
                         
                     }
-                    map = int.Parse(msg1.selectedObject.name);
+                    map = int.Parse(eventData.selectedObject.name);
                     string[] extraProp = new string[2] { "map", "players" };
-                    PhotonNetwork.CreateRoom(PhotonNetwork.player.name + " Server", true, true, 4, new ExitGames.Client.Photon.Hashtable { { "map", int.Parse(msg1.selectedObject.name) }, { "players", playersTaken } }, extraProp);
+                    PhotonNetwork.CreateRoom(PhotonNetwork.player.name + " Server", true, true, 4, new ExitGames.Client.Photon.Hashtable { { "map", int.Parse(eventData.selectedObject.name) }, { "players", playersTaken } }, extraProp);
                     Debug.Log("SERVER HOSTED LOCALLY");
                     certainState(2);
                 }
                 else
                 {
-                    map = int.Parse(msg1.selectedObject.name);
+                    map = int.Parse(eventData.selectedObject.name);
                     menuState(true);
                 }
             }
-            if (msg1.selectedObject.tag == "weapon")
+            if (eventData.selectedObject.tag == "weapon")
             {
 
                 // A weapon cannot be picked twice within one player's turn. The buttons are
                 // re-enabled when the next player starts, except the one named "?".
-                msg1.selectedObject.GetComponent<Button>().interactable = false;
+                eventData.selectedObject.GetComponent<Button>().interactable = false;
                 int weaponHolder;
                 if (onlineMode)
                 {
                     weaponHolder = playersInLobby[currentPlayer - 1];
                     // AllBuffered also runs takeWeapon on this client, which is how the weapon
                     // gets stored online. takeWeapon does not carry followPlayer, so it is stored below.
-                    photonView.RPC("takeWeapon", PhotonTargets.AllBuffered, weaponHolder, weaponNumber, msg1.selectedObject.name, msg1.selectedObject.GetComponent<cooldown>().cd, msg1.selectedObject.GetComponent<cooldown>().pushback);
+                    photonView.RPC("takeWeapon", PhotonTargets.AllBuffered, weaponHolder, weaponNumber, eventData.selectedObject.name, eventData.selectedObject.GetComponent<cooldown>().cd, eventData.selectedObject.GetComponent<cooldown>().pushback);
                 }
                 else
                 {
@@ -789,71 +786,71 @@ public class gameManager : Photon.MonoBehaviour
                         {
                             if (onlineMode)
                             {
-                                follow11 = msg1.selectedObject.GetComponent<cooldown>().followPlayer;
+                                follow11 = eventData.selectedObject.GetComponent<cooldown>().followPlayer;
                             }
                             else
                             {
-                                w11 = msg1.selectedObject.name;
-                                cd11 = msg1.selectedObject.GetComponent<cooldown>().cd;
-                                pb11 = msg1.selectedObject.GetComponent<cooldown>().pushback;
-                                follow11 = msg1.selectedObject.GetComponent<cooldown>().followPlayer;
+                                w11 = eventData.selectedObject.name;
+                                cd11 = eventData.selectedObject.GetComponent<cooldown>().cd;
+                                pb11 = eventData.selectedObject.GetComponent<cooldown>().pushback;
+                                follow11 = eventData.selectedObject.GetComponent<cooldown>().followPlayer;
                             }
 
                         }
                         else
                         {
-                            w21 = msg1.selectedObject.name;
-                            cd21 = msg1.selectedObject.GetComponent<cooldown>().cd;
-                            pb21 = msg1.selectedObject.GetComponent<cooldown>().pushback;
-                            follow21 = msg1.selectedObject.GetComponent<cooldown>().followPlayer;
+                            w21 = eventData.selectedObject.name;
+                            cd21 = eventData.selectedObject.GetComponent<cooldown>().cd;
+                            pb21 = eventData.selectedObject.GetComponent<cooldown>().pushback;
+                            follow21 = eventData.selectedObject.GetComponent<cooldown>().followPlayer;
                         }
                         break;
                     case 2:
                         if (weaponNumber == 1)
                         {
-                            w12 = msg1.selectedObject.name;
-                            cd12 = msg1.selectedObject.GetComponent<cooldown>().cd;
-                            pb12 = msg1.selectedObject.GetComponent<cooldown>().pushback;
-                            follow12 = msg1.selectedObject.GetComponent<cooldown>().followPlayer;
+                            w12 = eventData.selectedObject.name;
+                            cd12 = eventData.selectedObject.GetComponent<cooldown>().cd;
+                            pb12 = eventData.selectedObject.GetComponent<cooldown>().pushback;
+                            follow12 = eventData.selectedObject.GetComponent<cooldown>().followPlayer;
                         }
                         else
                         {
-                            w22 = msg1.selectedObject.name;
-                            cd22 = msg1.selectedObject.GetComponent<cooldown>().cd;
-                            pb22 = msg1.selectedObject.GetComponent<cooldown>().pushback;
-                            follow22 = msg1.selectedObject.GetComponent<cooldown>().followPlayer;
+                            w22 = eventData.selectedObject.name;
+                            cd22 = eventData.selectedObject.GetComponent<cooldown>().cd;
+                            pb22 = eventData.selectedObject.GetComponent<cooldown>().pushback;
+                            follow22 = eventData.selectedObject.GetComponent<cooldown>().followPlayer;
                         }
                         break;
                     case 3:
                         if (weaponNumber == 1)
                         {
-                            w13 = msg1.selectedObject.name;
-                            cd13 = msg1.selectedObject.GetComponent<cooldown>().cd;
-                            pb13 = msg1.selectedObject.GetComponent<cooldown>().pushback;
-                            follow13 = msg1.selectedObject.GetComponent<cooldown>().followPlayer;
+                            w13 = eventData.selectedObject.name;
+                            cd13 = eventData.selectedObject.GetComponent<cooldown>().cd;
+                            pb13 = eventData.selectedObject.GetComponent<cooldown>().pushback;
+                            follow13 = eventData.selectedObject.GetComponent<cooldown>().followPlayer;
                         }
                         else
                         {
-                            w23 = msg1.selectedObject.name;
-                            cd23 = msg1.selectedObject.GetComponent<cooldown>().cd;
-                            pb23 = msg1.selectedObject.GetComponent<cooldown>().pushback;
-                            follow23 = msg1.selectedObject.GetComponent<cooldown>().followPlayer;
+                            w23 = eventData.selectedObject.name;
+                            cd23 = eventData.selectedObject.GetComponent<cooldown>().cd;
+                            pb23 = eventData.selectedObject.GetComponent<cooldown>().pushback;
+                            follow23 = eventData.selectedObject.GetComponent<cooldown>().followPlayer;
                         }
                         break;
                     case 4:
                         if (weaponNumber == 1)
                         {
-                            w14 = msg1.selectedObject.name;
-                            cd14 = msg1.selectedObject.GetComponent<cooldown>().cd;
-                            pb14 = msg1.selectedObject.GetComponent<cooldown>().pushback;
-                            follow14 = msg1.selectedObject.GetComponent<cooldown>().followPlayer;
+                            w14 = eventData.selectedObject.name;
+                            cd14 = eventData.selectedObject.GetComponent<cooldown>().cd;
+                            pb14 = eventData.selectedObject.GetComponent<cooldown>().pushback;
+                            follow14 = eventData.selectedObject.GetComponent<cooldown>().followPlayer;
                         }
                         else
                         {
-                            w24 = msg1.selectedObject.name;
-                            cd24 = msg1.selectedObject.GetComponent<cooldown>().cd;
-                            pb24 = msg1.selectedObject.GetComponent<cooldown>().pushback;
-                            follow24 = msg1.selectedObject.GetComponent<cooldown>().followPlayer;
+                            w24 = eventData.selectedObject.name;
+                            cd24 = eventData.selectedObject.GetComponent<cooldown>().cd;
+                            pb24 = eventData.selectedObject.GetComponent<cooldown>().pushback;
+                            follow24 = eventData.selectedObject.GetComponent<cooldown>().followPlayer;
                         }
                         break;
 
@@ -1029,7 +1026,7 @@ public class gameManager : Photon.MonoBehaviour
                 GameObject celly = Instantiate(cellPrefab);
                 celly.GetComponent<Button>().interactable = true;
                 celly.transform.SetParent(grid.transform);
-                celly.transform.FindChild("name").GetComponent<Text>().text = ri.name.ToString();
+                celly.transform.FindChild("name").GetComponent<Text>().text = ri.name;
                 celly.transform.FindChild("size").GetComponent<Text>().text = ri.playerCount + "/" + ri.maxPlayers;
             }
 

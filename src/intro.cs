@@ -42,8 +42,8 @@ public class intro : MonoBehaviour {
 	}
 
 	void Shake(){
-		Camera.main.SendMessage ("setShake", (float)0.3);
-		Camera.main.SendMessage ("setOther", (float)0.6);
+		Camera.main.SendMessage ("setShake", 0.3f);
+		Camera.main.SendMessage ("setOther", 0.6f);
 		au.Play ();
 	}
 }

@@ -602,9 +602,6 @@ public class levelEditor : MonoBehaviour
        
         if (delete && targetedGobj != null)
         {
-            Vector3 pf = Camera.main.ScreenToWorldPoint(cursorPosition);
-            pf = new Vector3(Mathf.Round(pf.x), Mathf.Round(pf.y), 0);
-
             // The radius covers the held block's footprint plus a small margin: floor(scale/2) +
             // 0.3. A 5-wide block gives 2.3 and a 1-wide block gives 0.3. Nothing is deleted until a
             // block is held; targetedGobjMirror is needed too while mirroring is on.
@@ -672,21 +669,20 @@ public class levelEditor : MonoBehaviour
         Debug.Log("MIRRR: " + mirrorObjects);
     }
 
-    public void OnSubmit(BaseEventData p)
+    public void OnSubmit(BaseEventData eventData)
     {
-        BaseEventData pa = (BaseEventData)p;
-        if (pa.selectedObject.tag == "editor")
+        if (eventData.selectedObject.tag == "editor")
         {
             Application.LoadLevel("game");
         }
-        if (pa.selectedObject.tag == "mapSelect")
+        if (eventData.selectedObject.tag == "mapSelect")
         {
             loadDelete.SetActive(true);
-            loadDelete.transform.position = pa.selectedObject.transform.position;
-            Debug.Log("LOADING: " + pa.selectedObject.transform.FindChild("Text").GetComponent<Text>().text);
-            selectedMapIO = pa.selectedObject.transform.FindChild("Text").GetComponent<Text>().text;
+            loadDelete.transform.position = eventData.selectedObject.transform.position;
+            Debug.Log("LOADING: " + eventData.selectedObject.transform.FindChild("Text").GetComponent<Text>().text);
+            selectedMapIO = eventData.selectedObject.transform.FindChild("Text").GetComponent<Text>().text;
         }
-        if (pa.selectedObject.tag == "load")
+        if (eventData.selectedObject.tag == "load")
         {
             if (selectedMapIO != string.Empty)
             {
@@ -696,14 +692,14 @@ public class levelEditor : MonoBehaviour
             loadDelete.SetActive(false);
         }
 
-        if (pa.selectedObject.tag == "upload")
+        if (eventData.selectedObject.tag == "upload")
         {
             if (selectedMapIO != string.Empty)
             {
                 FindObjectOfType<MapDataBaseController>().Upload(selectedMapIO);
             }
         }
-        if (pa.selectedObject.tag == "Delete")
+        if (eventData.selectedObject.tag == "Delete")
         {
             if (selectedMapIO != string.Empty)
             {
@@ -727,7 +723,7 @@ public class levelEditor : MonoBehaviour
                  loadDelete.SetActive(false);
             }
         }
-        if (pa.selectedObject.tag == "buildBlock")
+        if (eventData.selectedObject.tag == "buildBlock")
         {
             loadPopUp.SetActive(false);
             loadDelete.SetActive(false);
@@ -743,7 +739,7 @@ public class levelEditor : MonoBehaviour
             }
             // The lowercased label doubles as the prefab name under Resources/mapEditor and, after
             // a "b" prefix, as the blockType name.
-            string s = pa.selectedObject.GetComponentInChildren<Text>().text.ToLower();
+            string s = eventData.selectedObject.GetComponentInChildren<Text>().text.ToLower();
             Debug.Log("Spawn: " + s);
             currentBlockString = s;
             targetedGobj = (GameObject)Instantiate(Resources.Load("mapEditor/" + s), cursorPosition, Quaternion.identity);
@@ -1093,8 +1089,7 @@ public class levelEditor : MonoBehaviour
         // loaded ones replace them.
         clear(true);
 
-        Map obj = JsonConvert.DeserializeObject<Map>(content);
-        currentMap = obj;
+        currentMap = JsonConvert.DeserializeObject<Map>(content);
         foreach (Block b in currentMap.tiles)
         {
             

@@ -73,12 +73,6 @@ public class options : MonoBehaviour {
 	}
 
 	void Apply(){
-		try{ 
-		}
-		catch {
-			
-		}
-
 		QualitySettings.antiAliasing = AA;
 
 		// Requires a musicManager in the scene.
@@ -219,11 +213,6 @@ public class options : MonoBehaviour {
 
 		AAB.transform.FindChild ("value").GetComponent<Text> ().text = AA + "";
 
-		try{ 
-		}
-		catch {
-			
-		}
 		Debug.Log (musicVolume);
 		// Assigning Slider.value raises onValueChanged, so any handler hooked to the sliders runs
 		// here too.

@@ -58,7 +58,7 @@ public class projectile : MonoBehaviour {
         transform.Rotate(new Vector3(transform.rotation.x + Random.Range(-spread,spread), transform.rotation.y, transform.rotation.z));
         rig = gameObject.GetComponent<Rigidbody2D>();
         // Forward force varies by ±50 around forwardForce on each shot.
-        rig.AddForce((Vector2)(transform.forward * (forwardForce + Random.Range(-50,50))));
+        rig.AddForce(transform.forward * (forwardForce + Random.Range(-50,50)));
         rig.AddForce(Vector3.up * upForce);
         // Detaching means the projectile no longer follows the weapon that spawned it.
         transform.parent = null;
@@ -195,7 +195,7 @@ public class projectile : MonoBehaviour {
                     {
                         if (force > 0)
                         {
-                            other.GetComponent<Rigidbody2D>().AddForce((Vector2)(transform.forward * force));
+                            other.GetComponent<Rigidbody2D>().AddForce(transform.forward * force);
                         }
                         if (damage > 0)
                         {
@@ -345,7 +345,7 @@ public class projectile : MonoBehaviour {
 
             Camera.main.SendMessage("setShake", 0.5f);
 
-            GameObject go = (GameObject)Instantiate(Resources.Load("shieldO"), transform.position, transform.rotation);
+            Instantiate(Resources.Load("shieldO"), transform.position, transform.rotation);
         }
     }
 }

@@ -10,7 +10,7 @@ public class rpcStartScript : Photon.MonoBehaviour {
 	void rpcStart(Quaternion rot, int forwardForce, int upForce, string name){
 		rig = transform.FindChild (name).gameObject.GetComponent<Rigidbody2D> ();
 		transform.rotation = rot;
-		rig.AddForce ((Vector2)(transform.forward * (forwardForce + Random.Range(-50,50))));
-		rig.AddForce ((Vector2)(Vector3.up * upForce));
+		rig.AddForce (transform.forward * (forwardForce + Random.Range(-50,50)));
+		rig.AddForce (Vector3.up * upForce);
 	}
 }

@@ -32,12 +32,12 @@ public class shield : MonoBehaviour {
 			targets.Add(other.transform);
 			
 			// Pushes the target straight away from the shield's center with a force of 1500.
-			other.gameObject.GetComponent<Rigidbody2D>().AddForce((Vector2)(Vector3.Normalize ((other.transform.position-transform.position))*1500));
-			other.gameObject.GetComponent<Player>().TakeDamage((float)51f,transform.root.GetComponent<setColor>().team, Vector3.Normalize((other.transform.position-transform.position)));
+			other.gameObject.GetComponent<Rigidbody2D>().AddForce(Vector3.Normalize ((other.transform.position-transform.position))*1500);
+			other.gameObject.GetComponent<Player>().TakeDamage(51f,transform.root.GetComponent<setColor>().team, Vector3.Normalize((other.transform.position-transform.position)));
 
-			Camera.main.SendMessage("setShake", (float).5);
-			Camera.main.SendMessage("setFreeze", (int)51);
-			GameObject blow = (GameObject)Instantiate(Resources.Load("shieldO"), transform.position, transform.rotation);
+			Camera.main.SendMessage("setShake", .5f);
+			Camera.main.SendMessage("setFreeze", 51);
+			Instantiate(Resources.Load("shieldO"), transform.position, transform.rotation);
 		}
 	}
 }

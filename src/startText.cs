@@ -62,7 +62,7 @@ public class startText : MonoBehaviour {
 	}
 	public void Shake(){
 		text.transform.GetComponent<AudioSource>().PlayOneShot(text.transform.GetComponent<AudioSource>().clip);
-		Camera.main.SendMessage ("setShake", (float)0.5);
-		Camera.main.SendMessage ("setOther", (float)0.8);
+		Camera.main.SendMessage ("setShake", 0.5f);
+		Camera.main.SendMessage ("setOther", 0.8f);
 	}
 }
