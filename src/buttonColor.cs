@@ -23,25 +23,25 @@ public class buttonColor : MonoBehaviour {
 	public void changeColor(Color c){
 		foreach(object o in GetComponentsInChildren(typeof(Button),true)){
 			Button but=(Button)o;
-			ColorBlock i=but.colors;
+			ColorBlock colors=but.colors;
 			if(but.tag!="color")
-				i.highlightedColor=c;
+				colors.highlightedColor=c;
 			// ColorBlock is a struct, so the edited copy must be assigned back.
-			but.colors=i;
+			but.colors=colors;
 		}
 
 		foreach(object o in GetComponentsInChildren(typeof(Toggle),true)){
-			Toggle but=(Toggle)o;
-			ColorBlock i=but.colors;
-			i.highlightedColor=c;
-			but.colors=i;
+			Toggle toggle=(Toggle)o;
+			ColorBlock colors=toggle.colors;
+			colors.highlightedColor=c;
+			toggle.colors=colors;
 		}
 
 		foreach(object o in GetComponentsInChildren(typeof(Slider),true)){
-			Slider but=(Slider)o;
-			ColorBlock i=but.colors;
-			i.highlightedColor=c;
-			but.colors=i;
+			Slider slider=(Slider)o;
+			ColorBlock colors=slider.colors;
+			colors.highlightedColor=c;
+			slider.colors=colors;
 		}
 	}
 }

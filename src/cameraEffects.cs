@@ -17,7 +17,7 @@ public class cameraEffects : MonoBehaviour {
     private float lastFreeAmount;
     public gameManager gam;
     public static bool paused;
-    private float strenght = 0.5f;
+    private float strength = 0.5f;
     private float decrease = 2;
     private float myTimeScale = 1f;
 
@@ -97,7 +97,7 @@ public class cameraEffects : MonoBehaviour {
             {
                 // Sets the local offset from the parent. The deltaTime * 60 factor keeps the size
                 // per frame about the same as at 60 fps.
-                Camera.main.transform.localPosition = Random.insideUnitSphere * shake * strenght * Time.deltaTime * 60;
+                Camera.main.transform.localPosition = Random.insideUnitSphere * shake * strength * Time.deltaTime * 60;
             }
             
 
@@ -116,13 +116,13 @@ public class cameraEffects : MonoBehaviour {
 			otherEffects -= Time.deltaTime * decrease;
             if (options.aberr)
             {
-                // With 0.4 and strenght 0.5, aberration starts at 2 and decays to 0 in 0.2 s.
-                myAbber.chromaticAberration = otherEffects * 10 * strenght;
+                // With 0.4 and strength 0.5, aberration starts at 2 and decays to 0 in 0.2 s.
+                myAbber.chromaticAberration = otherEffects * 10 * strength;
 			}
             if(options.bloom)
             {
                 // 0.15 is the resting bloom level restored below.
-                myBloom.bloomIntensity = otherEffects / 5 *strenght +.15f;
+                myBloom.bloomIntensity = otherEffects / 5 *strength +.15f;
             }
 		}
         else
@@ -150,7 +150,7 @@ public class cameraEffects : MonoBehaviour {
         if (gam.playing)
         {
             // Effects weaken as more fighters join. For example, 2 players and 2 bots give 0.25.
-            strenght =  1/(gam.players + gam.botSlider.value);
+            strength =  1/(gam.players + gam.botSlider.value);
         }
         // Only a stronger shake replaces the current one, and only then are the other effects
         // reset.

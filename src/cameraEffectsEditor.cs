@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class cameraEffectsEditor : MonoBehaviour {
 	float shake;
-	float strenght=0.5f;
+	float strength=0.5f;
 	float decrease=2;
 	float freezeTime;
 	float freezeDelay;
@@ -20,7 +20,7 @@ public class cameraEffectsEditor : MonoBehaviour {
 	void Update () {
 		if(shake>0){
 			if(options.screenShake)
-				Camera.main.transform.localPosition=Random.insideUnitSphere*shake*strenght*Time.deltaTime*60;
+				Camera.main.transform.localPosition=Random.insideUnitSphere*shake*strength*Time.deltaTime*60;
 			shake-=Time.deltaTime*decrease;
 		}else{
 			Camera.main.transform.localPosition=Vector3.zero;
@@ -29,9 +29,9 @@ public class cameraEffectsEditor : MonoBehaviour {
 		if(otherEffects>0){
 			otherEffects-=Time.deltaTime*decrease;
 			if(options.aberr)
-				myAbber.chromaticAberration=(otherEffects*10)*strenght;
+				myAbber.chromaticAberration=(otherEffects*10)*strength;
 			if(options.bloom)
-				myBloom.bloomIntensity=(otherEffects/5)*strenght+0.15f;
+				myBloom.bloomIntensity=(otherEffects/5)*strength+0.15f;
 		}else{
 			// Aberration is reset even when that option is off.
 			myAbber.chromaticAberration=0;

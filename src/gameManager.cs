@@ -650,9 +650,9 @@ public class gameManager : Photon.MonoBehaviour
                 cp.SetCustomProperties(new Hashtable { { "players", ids } });
 
                 int c = 0;
-                foreach (int p2 in playersInLobby)
+                foreach (int lobbyId in playersInLobby)
                 {
-                    Debug.Log(" INDEX" + c + "  VALUE" + p2.ToString());
+                    Debug.Log(" INDEX" + c + "  VALUE" + lobbyId.ToString());
                     c++;
                 }
 
@@ -965,36 +965,36 @@ public class gameManager : Photon.MonoBehaviour
 
             // The room's "players" property is a bool per lobby slot. Slots held by the leaving
             // player are freed, and the array is written back to the room.
-            bool[] l = (bool[])PhotonNetwork.room.customProperties["players"];
+            bool[] taken = (bool[])PhotonNetwork.room.customProperties["players"];
 
             
             
-            foreach (int l1 in (int[])p.customProperties["players"])
+            foreach (int lobbyId in (int[])p.customProperties["players"])
             {
-                switch (l1)
+                switch (lobbyId)
                 {
                     case 1:
-                        l[0] = false;
+                        taken[0] = false;
                         break;
                     case 2:
-                        l[1] = false;
+                        taken[1] = false;
                         break;
                     case 3:
-                        l[2] = false;
+                        taken[2] = false;
                         break;
                     case 4:
-                        l[3] = false;
+                        taken[3] = false;
                         break;
                 }
             }
 
            
             
-             PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "players", l } });
+             PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "players", taken } });
            int c = 1;
-             foreach (bool l2 in l)
+             foreach (bool slotTaken in taken)
              {
-                 Debug.Log("PLAYER: "+ c +"  " + l2);
+                 Debug.Log("PLAYER: "+ c +"  " + slotTaken);
                  c++;
              }
              
@@ -1023,11 +1023,11 @@ public class gameManager : Photon.MonoBehaviour
         {
             foreach (RoomInfo ri in PhotonNetwork.GetRoomList())
             {
-                GameObject celly = Instantiate(cellPrefab);
-                celly.GetComponent<Button>().interactable = true;
-                celly.transform.SetParent(grid.transform);
-                celly.transform.FindChild("name").GetComponent<Text>().text = ri.name;
-                celly.transform.FindChild("size").GetComponent<Text>().text = ri.playerCount + "/" + ri.maxPlayers;
+                GameObject cell = Instantiate(cellPrefab);
+                cell.GetComponent<Button>().interactable = true;
+                cell.transform.SetParent(grid.transform);
+                cell.transform.FindChild("name").GetComponent<Text>().text = ri.name;
+                cell.transform.FindChild("size").GetComponent<Text>().text = ri.playerCount + "/" + ri.maxPlayers;
             }
 
         }
@@ -1152,15 +1152,15 @@ public class gameManager : Photon.MonoBehaviour
     }
 
     /// <summary>
-    /// id is a PhotonView id on a color button. Its Image color becomes the color for slot playah,
+    /// id is a PhotonView id on a color button. Its Image color becomes the color for slot player,
     /// and the button is disabled for everyone.
     /// </summary>
     [RPC]
-    void takeColor(int id, int playah)
+    void takeColor(int id, int player)
     {
        
 
-        switch (playah)
+        switch (player)
         {
             case 1:
                 c1 = PhotonView.Find(id).gameObject.GetComponent<Image>().color;

@@ -288,11 +288,11 @@ public class levelEditor : MonoBehaviour
              EventSystem.current.SetSelectedGameObject(selectableButton);
          }
 
-        Vector2 RightStick = InputManager.ActiveDevice.RightStick.Value;
+        Vector2 rightStick = InputManager.ActiveDevice.RightStick.Value;
 
         // Stick use sets the counter above the 9-second threshold, so the stick cursor moves
         // immediately.
-        if (RightStick.magnitude > 0.25f)
+        if (rightStick.magnitude > 0.25f)
         {
             mouseMoving = false;
             mouseResetCounter = 10f;
@@ -307,9 +307,9 @@ public class levelEditor : MonoBehaviour
              
                  // speed is in screen pixels per frame at full stick deflection: 2 px per frame at
                  // magnitude 1.
-                 float v1 = RightStick.x * speed;
-                 float v2 =  InputManager.ActiveDevice.RightStick.Value.y * speed;
-                 Vector3 newCursorValues = new Vector3(cursorPosition.x + (v1), cursorPosition.y + (v2)); 
+                 float stepX = rightStick.x * speed;
+                 float stepY =  InputManager.ActiveDevice.RightStick.Value.y * speed;
+                 Vector3 newCursorValues = new Vector3(cursorPosition.x + stepX, cursorPosition.y + stepY); 
 
 
                  // Out-of-range stick movement recentres the cursor instead of applying the step.
@@ -852,11 +852,11 @@ public class levelEditor : MonoBehaviour
     /// </summary>
     public void clear(bool overRideClear)
     {
-        foreach (Block go in currentMap.tiles)
+        foreach (Block tile in currentMap.tiles)
         {
-            if(go.go != null)
+            if(tile.go != null)
             {
-                Destroy(go.go);
+                Destroy(tile.go);
             }
         }
 

@@ -199,16 +199,16 @@ public class projectile : MonoBehaviour {
                         }
                         if (damage > 0)
                         {
-                            float distancey = 0;
+                            float rangeBonus = 0;
                             if (scaleWithRange)
                             {
                                 // Range bonus: 4 damage per unit travelled, so 5 units adds 20.
                                 // This changes damage for good and also raises the explosion
-                                // volume by distancey/100. It relies on go having been set by
+                                // volume by rangeBonus/100. It relies on go having been set by
                                 // Explode just above.
-                                distancey = (int)(Vector3.Distance(startPos, transform.position) * 4);
-                                damage += (int)distancey;
-                                go.GetComponent<AudioSource>().volume += distancey / 100;
+                                rangeBonus = (int)(Vector3.Distance(startPos, transform.position) * 4);
+                                damage += (int)rangeBonus;
+                                go.GetComponent<AudioSource>().volume += rangeBonus / 100;
                             }
                             if (other.transform.root.GetComponent<Player>().team != team)
                             {
@@ -324,11 +324,11 @@ public class projectile : MonoBehaviour {
     /// Changes sides to the shield owner: team is the layer minus 20, and the velocity and facing
     /// are reversed. justReflected allows only one reflection per projectile.
     /// </summary>
-    void reflect(Color c, int l)
+    void reflect(Color c, int layer)
     {
         if (!justReflected)
         {
-            team = l - 20;
+            team = layer - 20;
             justCollidedWith = null;
             rig.velocity *= -1;
             color(c);
@@ -337,10 +337,10 @@ public class projectile : MonoBehaviour {
             startPos = transform.position;
             foreach (Collider2D col in gameObject.GetComponentsInChildren<Collider2D>())
             {
-                col.gameObject.layer = l;
+                col.gameObject.layer = layer;
             }
-            transform.gameObject.layer = l;
-            transform.root.gameObject.layer = l;
+            transform.gameObject.layer = layer;
+            transform.root.gameObject.layer = layer;
             justReflected = true;
 
             Camera.main.SendMessage("setShake", 0.5f);
