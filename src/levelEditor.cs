@@ -308,7 +308,7 @@ public class levelEditor : MonoBehaviour
                  // speed is in screen pixels per frame at full stick deflection: 2 px per frame at
                  // magnitude 1.
                  float stepX = rightStick.x * speed;
-                 float stepY =  InputManager.ActiveDevice.RightStick.Value.y * speed;
+                 float stepY = rightStick.y * speed;
                  Vector3 newCursorValues = new Vector3(cursorPosition.x + stepX, cursorPosition.y + stepY); 
 
 
